@@ -1,0 +1,57 @@
+using UnityEngine;
+
+namespace Ru.Mirefen.AirhockeyVR.SongPlayer
+{
+    /// <summary>
+    /// Plays its parts in sequence; each part hands over to the next shortly before it ends.
+    /// </summary>
+    [System.Serializable]
+    public class Song
+    {
+        public SongPart[] Parts;
+
+        int currentPart = 0;
+
+        public void Play()
+        {
+            Init();
+            Parts[currentPart].Play();
+        }
+
+        public void Stop()
+        {
+            Flush();
+            // Stops only the current part; the index is not reset.
+            Parts[currentPart].Stop();
+        }
+
+        void Init()
+        {
+        }
+
+        /// <summary>
+        /// Adds the listener again on every call, so repeated Stop calls make each part advance the
+        /// song more than once.
+        /// </summary>
+        void Flush()
+        {
+            foreach (var part in Parts)
+            {
+                part.OnBeforeFinish.AddListener(OnBeforeFinish);
+            }
+        }
+
+        void OnBeforeFinish(float from)
+        {
+            Debug.Log("OnBeforeFinish " + from + " " + Time.time);
+            // After the last part nothing follows, and the song ends.
+            if (currentPart + 1 < Parts.Length)
+            {
+                currentPart++;
+                // Starts the next part delayed by the previous one's remaining time, so the two
+                // butt together.
+                Parts[currentPart].Play(from);
+            }
+        }
+    }
+}
