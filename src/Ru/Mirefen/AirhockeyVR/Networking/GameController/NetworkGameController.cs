@@ -206,6 +206,7 @@ namespace Ru.Mirefen.AirhockeyVR.Networking.GameController
                 DoGameEnding(
                     messageLocalizedKey: winner.Player == CurrentPlayerType ? "you_are_win" : "you_are_lose",
                     winner: winner.Player);
+                SendGameResult(GameResult.CompletionType.Complete);
             }
         }
 

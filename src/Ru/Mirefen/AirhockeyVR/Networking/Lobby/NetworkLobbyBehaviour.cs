@@ -85,6 +85,7 @@ namespace Ru.Mirefen.AirhockeyVR.Networking.Lobby
             lobby.RequestController.ConnectionsKeeper.OnGameRequestedCallback += OnGameRequestedCallback;
             lobby.RequestController.ConnectionsKeeper.OnCancelRequestedCallback += OnCancelRequestedCallback;
             lobby.OnNetworkGameStarted += OnNetworkGameStartedCallback;
+            LocaleMatchMaking.OnAddCandidate += OnAddCandidate;
         }
 
         private void OnNetworkGameStartedCallback()

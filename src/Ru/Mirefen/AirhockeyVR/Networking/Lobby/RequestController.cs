@@ -109,7 +109,7 @@ namespace Ru.Mirefen.AirhockeyVR.Networking.Lobby
 			if (result) {
 				// While Connecting, the message is sent after the status becomes Connected and the
 				// call counts as success. Any other status, or no connection, returns false.
-				if(connection.Status == Connection.ConnectionStatus.Connecting)
+				if(connection.Status == Connection.ConnectionStatus.WaitingForConnect)
 				{
 					connection.OnStatusChanged += connection1 => {
 						if(connection.Status == Connection.ConnectionStatus.Connected)

@@ -1,0 +1,12 @@
+namespace Ru.Mirefen.AirhockeyVR.Game
+{
+    public enum GameStatus
+    {
+        Menu,
+        MenuGamePlay,
+        GameStarting,
+        Game,
+        Pause,
+        GameEnding
+    }
+}

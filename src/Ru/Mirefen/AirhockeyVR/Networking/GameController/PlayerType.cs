@@ -1,0 +1,9 @@
+namespace Ru.Mirefen.AirhockeyVR.Networking.GameController
+{
+    public enum PlayerType
+    {
+        Owner,
+        Guest,
+        Unknown
+    }
+}

@@ -1,0 +1,9 @@
+namespace Ru.Mirefen.AirhockeyVR.Networking.Lobby
+{
+    public enum LobbyMessage : byte
+    {
+        Notify,
+        GameRequest,
+        CancelGameRequest
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine.Events;
+
+namespace Ru.Mirefen.AirhockeyVR.UI
+{
+    public interface IEnterState
+    {
+        UnityEvent OnEnterEvent { get; set; }
+        UnityEvent OnExitEvent { get; set; }
+        bool IsEntered { get; set; }
+    }
+}

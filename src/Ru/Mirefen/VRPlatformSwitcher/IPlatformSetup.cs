@@ -1,0 +1,9 @@
+namespace Ru.Mirefen.VRPlatformSwitcher
+{
+    public interface IPlatformSetup
+    {
+        void Attach();
+        void Detach();
+        void OnPropertyChanged();
+    }
+}

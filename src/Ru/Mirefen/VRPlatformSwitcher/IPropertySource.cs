@@ -1,0 +1,7 @@
+namespace Ru.Mirefen.VRPlatformSwitcher
+{
+    public interface IPropertySource
+    {
+        bool TrackingPosition { get; }
+    }
+}

@@ -1,0 +1,10 @@
+namespace Ru.Mirefen.VRPlatformSwitcher
+{
+    public enum VRPlatforms
+    {
+        None,
+        GearVR,
+        Cardboard,
+        FibrumSDK
+    }
+}
