@@ -244,8 +244,8 @@ namespace AdvancedUI
                         {
                             var childNode = node.SelectSingleNode(string.Format("color[@name='{0}']", ct.Description()));
                             Color tempColor;
-                            // Values unreadable by TryParseHtmlString, such as "#F44336", are
-                            // skipped, leaving that type absent.
+                            // Values unreadable by TryParseHtmlString are skipped, leaving that
+                            // type absent.
                             if (childNode != null && ColorUtility.TryParseHtmlString(childNode.InnerText, out tempColor))
                             {
                                 paletteEntity.Colors.Add(ct.Description(), tempColor);
