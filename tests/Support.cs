@@ -91,14 +91,19 @@ namespace Tests
     }
 
     /// <summary>
-    /// The other device of a LAN test: the example, started as its own process on PeerAddress.
+    /// The other device of a LAN test: the example, or another program beside the tests, started
+    /// as its own process on PeerAddress.
     /// </summary>
     public sealed class Peer : IDisposable
     {
         private readonly Process process;
         private readonly List<string> lines = new List<string>();
 
-        public Peer(string requestDelay = "0")
+        public Peer(string requestDelay = "0") : this("Example.dll", requestDelay)
+        {
+        }
+
+        public Peer(string dll, string argument)
         {
             var start = new ProcessStartInfo("dotnet")
             {
@@ -106,8 +111,8 @@ namespace Tests
                 RedirectStandardError = true,
                 UseShellExecute = false
             };
-            start.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "Example.dll"));
-            start.ArgumentList.Add(requestDelay);
+            start.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, dll));
+            start.ArgumentList.Add(argument);
             start.Environment["UNITY_DEVICE_ADDRESS"] = EngineTest.PeerAddress;
             start.Environment["UNITY_LAN_ADDRESSES"] = EngineTest.DeviceAddress + "," + EngineTest.PeerAddress;
             process = Process.Start(start);
