@@ -41,6 +41,7 @@ namespace AdvancedUI
             base.Disappearance();
             Debug.Log("Disappearance");
             fadingType = FadingType.Disappearance;
+            gameObject.SetActive(true);
         }
 
         protected override void Awake()
