@@ -63,14 +63,21 @@ namespace Ru.Mirefen.AirhockeyVR.UI
 
         protected virtual void Start()
         {
-            // Shows the variant of the current setting.
-            variationsContainer.Select(GetMetaData());
-            variationsContainer.ShowCurrent();
+            ShowSetting();
         }
 
         private void Awake()
         {
             GetComponent<Button>().onClick.AddListener(OnClick);
+            // Also here, as a subclass may hide Start (MultiPlayerTypeItemButton declares its own).
+            ShowSetting();
+        }
+
+        private void ShowSetting()
+        {
+            // Shows the variant of the current setting.
+            variationsContainer.Select(GetMetaData());
+            variationsContainer.ShowCurrent();
         }
     }
 }
