@@ -63,19 +63,12 @@ namespace Ru.Mirefen.AirhockeyVR.UI
 
         protected virtual void Start()
         {
-            ShowSetting();
         }
 
         private void Awake()
         {
             GetComponent<Button>().onClick.AddListener(OnClick);
-            // Also here, as a subclass may hide Start (MultiPlayerTypeItemButton declares its own).
-            ShowSetting();
-        }
-
-        private void ShowSetting()
-        {
-            // Shows the variant of the current setting.
+            // Shows the variant of the current setting; done here, as a subclass may hide Start.
             variationsContainer.Select(GetMetaData());
             variationsContainer.ShowCurrent();
         }
