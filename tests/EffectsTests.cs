@@ -208,7 +208,7 @@ namespace Tests
             Assert.NotEqual(frozen, wind.transform.position);
         }
 
-        // Job 3 and rule: a 1 s part looped 3 times plays 3 s, then the next; none after the last. Stop subscribes.
+        // Job 3 and rule: a 1 s part looped 3 times plays 3 s, then the next, played once; none after the last.
         [Fact]
         public void SongPlaysPartsInTurn()
         {
@@ -218,11 +218,10 @@ namespace Tests
                 var go = Create("Part");
                 go.AddComponent<AudioSource>().clip = AudioClip.Create("clip", 1000, 1, 1000, false);
                 song.Parts[i] = go.AddComponent<SongPart>();
-                song.Parts[i].LoopCount = 3 - 3 * i;
+                song.Parts[i].LoopCount = 3 - 2 * i;
                 song.Parts[i].PlayingSource = go.GetComponent<AudioSource>();
             }
             var sources = song.Parts.Select(p => p.PlayingSource).ToArray();
-            song.Stop();
             song.Play();
             Run(2.6f);
             Assert.True(sources[0].isPlaying);

@@ -27,6 +27,11 @@ namespace Ru.Mirefen.AirhockeyVR.SongPlayer
 
         void Init()
         {
+            foreach (var part in Parts)
+            {
+                part.OnBeforeFinish.RemoveListener(OnBeforeFinish);
+                part.OnBeforeFinish.AddListener(OnBeforeFinish);
+            }
         }
 
         /// <summary>
