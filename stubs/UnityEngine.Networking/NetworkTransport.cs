@@ -11,10 +11,13 @@ using UnityEngine.Networking.Types;
 
 namespace UnityEngine.Networking {
 	public static class NetworkTransport {
-		const byte ConnectRequest = 1, ConnectAccept = 2, Data = 3, DisconnectPacket = 4, Broadcast = 5;
+		const byte ConnectRequest = 1, ConnectAccept = 2, Data = 3, DisconnectPacket = 4, Broadcast = 5, Ping = 6;
 		const int HeaderSize = 10, BroadcastHeaderSize = 13, MaxPacketSize = 65000;
 		const long ConnectRetryMs = 500;
 		const int ConnectAttempts = 10;
+		// As Unity's ConnectionConfig defaults: a connected peer is pinged every PingTimeout ms and is
+		// disconnected (Timeout) when nothing is heard from it for DisconnectTimeout ms.
+		const long PingTimeoutMs = 500, DisconnectTimeoutMs = 2000;
 
 		enum State { Pending, Connected, Disconnected }
 
@@ -22,7 +25,7 @@ namespace UnityEngine.Networking {
 			public int Id, RemoteId, Attempts;
 			public IPEndPoint Remote;
 			public State State;
-			public long LastAttemptMs;
+			public long LastAttemptMs, LastHeardMs, LastPingMs;
 		}
 
 		class NetEvent {
@@ -382,6 +385,16 @@ namespace UnityEngine.Networking {
 					}
 					Handle(h, (IPEndPoint)from, receiveBuffer, n);
 				}
+				foreach (Connection c in new List<Connection>(h.Connections.Values)) {
+					if (c.State != State.Connected) continue;
+					if (now - c.LastHeardMs > DisconnectTimeoutMs) {
+						c.State = State.Disconnected;
+						Enqueue(h, NetworkEventType.DisconnectEvent, c.Id, 0, NetworkError.Timeout, null, null);
+					} else if (now - c.LastPingMs >= PingTimeoutMs) {
+						c.LastPingMs = now;
+						SendPacket(h, c.Remote, Ping, c.Id, c.RemoteId, 0, null, 0);
+					}
+				}
 			}
 		}
 
@@ -396,6 +409,7 @@ namespace UnityEngine.Networking {
 			if (n < HeaderSize) return;
 			int sender = ReadInt(p, 1), target = ReadInt(p, 5);
 			Connection c = FindActive(h, from);
+			if (c != null && c.RemoteId == sender) c.LastHeardMs = clock.ElapsedMilliseconds;
 			switch (p[0]) {
 				case ConnectRequest:
 					if (c != null && c.State == State.Connected && c.RemoteId != sender) {
@@ -412,6 +426,7 @@ namespace UnityEngine.Networking {
 						// A new peer, or both sides connected to each other at once: one connection.
 						c.State = State.Connected;
 						c.RemoteId = sender;
+						c.LastHeardMs = clock.ElapsedMilliseconds;
 						Enqueue(h, NetworkEventType.ConnectEvent, c.Id, 0, NetworkError.Ok, null, null);
 					}
 					SendPacket(h, from, ConnectAccept, c.Id, sender, 0, null, 0);
@@ -420,6 +435,7 @@ namespace UnityEngine.Networking {
 					if (c != null && c.State == State.Pending && c.Id == target) {
 						c.State = State.Connected;
 						c.RemoteId = sender;
+						c.LastHeardMs = clock.ElapsedMilliseconds;
 						Enqueue(h, NetworkEventType.ConnectEvent, c.Id, 0, NetworkError.Ok, null, null);
 					}
 					break;
