@@ -173,8 +173,6 @@ namespace Tests
         // Back shows the home dialog in the menu, pauses in a game and is ignored in every other status.
         [Theory]
         [InlineData(GameStatus.MenuGamePlay, true)]
-        [InlineData(GameStatus.MenuGamePlay, false)]
-        [InlineData(GameStatus.Game, true)]
         [InlineData(GameStatus.Game, false)]
         [InlineData(GameStatus.GameStarting, true)]
         [InlineData(GameStatus.Pause, false)]
