@@ -6,32 +6,17 @@ using System.Text;
 
 namespace UnityEngine.Analytics {
 	public enum AnalyticsResult {
-		Ok,
-		NotInitialized,
-		AnalyticsDisabled,
-		TooManyItems,
-		SizeLimitReached,
-		TooManyRequests,
-		InvalidData,
-		UnsupportedPlatform
+		Ok
 	}
 
 	public static class Analytics {
 		internal static readonly List<KeyValuePair<string, Dictionary<string, object>>> SentEvents = new List<KeyValuePair<string, Dictionary<string, object>>>();
 
-		// As Unity's, an event needs a name and carries at most 10 parameters.
 		public static AnalyticsResult CustomEvent(string customEventName, IDictionary<string, object> eventData) {
-			Dictionary<string, object> copy = eventData != null ? new Dictionary<string, object>(eventData) : new Dictionary<string, object>();
-			AnalyticsResult result = AnalyticsResult.Ok;
-			if (string.IsNullOrEmpty(customEventName)) result = AnalyticsResult.InvalidData;
-			else if (copy.Count > 10) result = AnalyticsResult.TooManyItems;
-			if (result != AnalyticsResult.Ok) {
-				Debug.LogWarning("Analytics: " + customEventName + " not sent: " + result);
-				return result;
-			}
+			Dictionary<string, object> copy = new Dictionary<string, object>(eventData);
 			SentEvents.Add(new KeyValuePair<string, Dictionary<string, object>>(customEventName, copy));
 			Debug.Log("Analytics: " + customEventName + " " + Format(copy));
-			return result;
+			return AnalyticsResult.Ok;
 		}
 
 		internal static string Format(IDictionary<string, object> data) {

@@ -16,7 +16,7 @@ namespace Assets.FibrumAPI.Scripts {
 		public bool IsPurchased { get; internal set; }
 
 		public void SendEvent(string eventName, IDictionary<string, object> eventData) {
-			Dictionary<string, object> copy = eventData != null ? new Dictionary<string, object>(eventData) : new Dictionary<string, object>();
+			Dictionary<string, object> copy = new Dictionary<string, object>(eventData);
 			SentEvents.Add(new KeyValuePair<string, Dictionary<string, object>>(eventName, copy));
 			Debug.Log("Fibrum analytics: " + eventName + " " + UnityEngine.Analytics.Analytics.Format(copy));
 		}

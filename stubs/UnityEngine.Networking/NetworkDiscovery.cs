@@ -1,6 +1,5 @@
 // Stand-in for UNET's NetworkDiscovery component (engine stand-in written for this project, not Unity's code).
-// Its Update drains its own host: a client hands each received broadcast to OnReceivedBroadcast, a server's polling
-// keeps its periodic broadcast going.
+// Only the listening side is here: Update drains its own host and hands each received broadcast to OnReceivedBroadcast.
 using System.Text;
 
 namespace UnityEngine.Networking {
@@ -11,28 +10,16 @@ namespace UnityEngine.Networking {
 		public int broadcastKey = 2222;
 		public int broadcastVersion = 1;
 		public int broadcastSubVersion = 1;
-		public int broadcastInterval = 1000;
-		public string broadcastData = "HELLO";
 		public bool running;
-		public bool isServer;
-		public bool isClient;
 		public int hostId = -1;
 
 		HostTopology topology;
-		byte[] outBuffer;
 		byte[] inBuffer;
 
 		public bool Initialize() {
-			outBuffer = Encoding.Unicode.GetBytes(broadcastData ?? "");
-			if (outBuffer.Length >= MaxBroadcastMessageSize) {
-				Debug.LogError("NetworkDiscovery Initialize - data too large. max is " + MaxBroadcastMessageSize);
-				return false;
-			}
 			inBuffer = new byte[MaxBroadcastMessageSize];
 			hostId = -1;
 			running = false;
-			isServer = false;
-			isClient = false;
 			var cc = new ConnectionConfig();
 			cc.AddChannel(QosType.Unreliable);
 			topology = new HostTopology(cc, 1);
@@ -52,40 +39,7 @@ namespace UnityEngine.Networking {
 			byte error;
 			NetworkTransport.SetBroadcastCredentials(hostId, broadcastKey, broadcastVersion, broadcastSubVersion, out error);
 			running = true;
-			isClient = true;
 			return true;
-		}
-
-		public bool StartAsServer() {
-			if (hostId != -1 || running || inBuffer == null) {
-				Debug.LogWarning("NetworkDiscovery StartAsServer: already started or not initialized");
-				return false;
-			}
-			hostId = NetworkTransport.AddHost(topology, 0);
-			if (hostId == -1) {
-				Debug.LogError("NetworkDiscovery StartAsServer - addHost failed");
-				return false;
-			}
-			byte error;
-			if (!NetworkTransport.StartBroadcastDiscovery(hostId, broadcastPort, broadcastKey, broadcastVersion, broadcastSubVersion, outBuffer, outBuffer.Length, broadcastInterval, out error)) {
-				Debug.LogError("NetworkDiscovery StartBroadcast failed err: " + (NetworkError)error);
-				NetworkTransport.RemoveHost(hostId);
-				hostId = -1;
-				return false;
-			}
-			running = true;
-			isServer = true;
-			return true;
-		}
-
-		public void StopBroadcast() {
-			if (hostId == -1) return;
-			if (isServer) NetworkTransport.StopBroadcastDiscovery();
-			NetworkTransport.RemoveHost(hostId);
-			hostId = -1;
-			running = false;
-			isServer = false;
-			isClient = false;
 		}
 
 		public virtual void OnReceivedBroadcast(string fromAddress, string data) {

@@ -84,7 +84,7 @@ namespace UnityEngine.Networking {
 
 		public static void Shutdown() {
 			foreach (Host h in hosts) {
-				if (h != null) h.Socket.Close();
+				h.Socket.Close();
 			}
 			hosts.Clear();
 			nextSeq = 0;
@@ -106,15 +106,6 @@ namespace UnityEngine.Networking {
 			return hosts.Count - 1;
 		}
 
-		public static bool RemoveHost(int hostId) {
-			Host h = GetHost(hostId);
-			if (h == null) return false;
-			h.Socket.Close();
-			hosts[hostId] = null;
-			if (discoveryRunning && discoveryHost == hostId) discoveryRunning = false;
-			return true;
-		}
-
 		public static int Connect(int hostId, string address, int port, int exeptionConnectionId, out byte error) {
 			Host h = GetHost(hostId);
 			if (h == null) {
@@ -123,23 +114,12 @@ namespace UnityEngine.Networking {
 			}
 			IPAddress ipAddress;
 			if (!IPAddress.TryParse(address, out ipAddress)) {
-				try {
-					ipAddress = Array.Find(Dns.GetHostAddresses(address), a => a.AddressFamily == AddressFamily.InterNetwork);
-				} catch (Exception) {
-					ipAddress = null;
-				}
-				if (ipAddress == null) {
-					error = (byte)NetworkError.DNSFailure;
-					return 0;
-				}
+				error = (byte)NetworkError.DNSFailure;
+				return 0;
 			}
 			var remote = new IPEndPoint(ipAddress, port);
 			Connection c = FindActive(h, remote);
 			if (c == null) {
-				if (ActiveCount(h) >= h.Topology.MaxDefaultConnections) {
-					error = (byte)NetworkError.NoResources;
-					return 0;
-				}
 				c = NewConnection(h, remote, State.Pending);
 				c.Attempts = 1;
 				c.LastAttemptMs = clock.ElapsedMilliseconds;
@@ -192,7 +172,7 @@ namespace UnityEngine.Networking {
 			Host best = null;
 			for (int i = 0; i < hosts.Count; i++) {
 				Host h = hosts[i];
-				if (h != null && h.Events.Count > 0 && (best == null || h.Events.Peek().Seq < best.Events.Peek().Seq)) {
+				if (h.Events.Count > 0 && (best == null || h.Events.Peek().Seq < best.Events.Peek().Seq)) {
 					best = h;
 					hostId = i;
 				}
@@ -314,14 +294,6 @@ namespace UnityEngine.Networking {
 			return null;
 		}
 
-		static int ActiveCount(Host h) {
-			int n = 0;
-			foreach (Connection c in h.Connections.Values) {
-				if (c.State != State.Disconnected) n++;
-			}
-			return n;
-		}
-
 		static Connection NewConnection(Host h, IPEndPoint remote, State state) {
 			var c = new Connection { Id = h.NextConnectionId++, Remote = remote, State = state };
 			h.Connections[c.Id] = c;
@@ -359,7 +331,6 @@ namespace UnityEngine.Networking {
 			long now = clock.ElapsedMilliseconds;
 			if (discoveryRunning && now - lastDiscoverySend >= discoveryInterval) SendDiscovery();
 			foreach (Host h in hosts.ToArray()) {
-				if (h == null) continue;
 				foreach (Connection c in new List<Connection>(h.Connections.Values)) {
 					if (c.State != State.Pending || now - c.LastAttemptMs < ConnectRetryMs) continue;
 					if (c.Attempts >= ConnectAttempts) {
@@ -418,10 +389,7 @@ namespace UnityEngine.Networking {
 						Enqueue(h, NetworkEventType.DisconnectEvent, c.Id, 0, NetworkError.Ok, null, null);
 						c = null;
 					}
-					if (c == null) {
-						if (ActiveCount(h) >= h.Topology.MaxDefaultConnections) return;
-						c = NewConnection(h, from, State.Pending);
-					}
+					if (c == null) c = NewConnection(h, from, State.Pending);
 					if (c.State == State.Pending) {
 						// A new peer, or both sides connected to each other at once: one connection.
 						c.State = State.Connected;

@@ -27,11 +27,9 @@ namespace UnityEngine.Networking {
 
 	public class HostTopology {
 		public ConnectionConfig DefaultConfig { get; private set; }
-		public int MaxDefaultConnections { get; private set; }
 
 		public HostTopology(ConnectionConfig defaultConfig, int maxDefaultConnections) {
 			DefaultConfig = defaultConfig;
-			MaxDefaultConnections = maxDefaultConnections;
 		}
 	}
 }

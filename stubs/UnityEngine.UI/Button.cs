@@ -10,26 +10,18 @@ namespace UnityEngine.UI {
 		public class ButtonClickedEvent : UnityEvent {
 		}
 
-		[SerializeField] bool m_Interactable = true;
 		[SerializeField] ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
-
-		public bool interactable {
-			get { return m_Interactable; }
-			set { m_Interactable = value; }
-		}
 
 		public ButtonClickedEvent onClick {
 			get { return m_OnClick; }
-			set { m_OnClick = value; }
 		}
 
-		// A click counts only on an active, enabled button that it and every CanvasGroup above let through.
+		// A click counts only on an active, enabled button that no CanvasGroup above it blocks.
 		public virtual void OnPointerClick(PointerEventData eventData) {
 			if (IsActive() && IsInteractable()) m_OnClick.Invoke();
 		}
 
 		public bool IsInteractable() {
-			if (!m_Interactable) return false;
 			for (Transform t = transform; t != null; t = t.parent) {
 				foreach (CanvasGroup group in t.gameObject.GetComponents<CanvasGroup>()) {
 					if (group.enabled && !group.interactable) return false;

@@ -12,11 +12,6 @@ namespace UnityEngine.UI {
 			set { m_Color = value; }
 		}
 
-		protected override void Awake() {
-			base.Awake();
-			if (GetComponent<CanvasRenderer>() == null) gameObject.AddComponent<CanvasRenderer>();
-		}
-
 		public virtual void SetAllDirty() {
 		}
 	}

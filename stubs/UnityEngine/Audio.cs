@@ -3,7 +3,6 @@
 namespace UnityEngine {
 	public class AudioClip : Object {
 		int m_Samples;
-		int m_Channels;
 		int m_Frequency;
 
 		AudioClip() {
@@ -13,7 +12,6 @@ namespace UnityEngine {
 			AudioClip clip = new AudioClip();
 			clip.name = name;
 			clip.m_Samples = lengthSamples;
-			clip.m_Channels = channels;
 			clip.m_Frequency = frequency;
 			return clip;
 		}
@@ -44,11 +42,6 @@ namespace UnityEngine {
 
 		public float time {
 			get { return m_Time; }
-			set { m_Time = m_Clip != null ? Mathf.Clamp(value, 0f, m_Clip.length) : 0f; }
-		}
-
-		public void Play() {
-			PlayDelayed(0f);
 		}
 
 		public void PlayDelayed(float delay) {

@@ -1,7 +1,5 @@
 // Stand-in for UnityEngine's Color and ColorUtility, written for this project from Unity's documented
 // behaviour, not Unity's code.
-using System;
-using System.Collections.Generic;
 using System.Globalization;
 
 namespace UnityEngine {
@@ -27,11 +25,7 @@ namespace UnityEngine {
 		public static Color white { get { return new Color(1f, 1f, 1f, 1f); } }
 		public static Color black { get { return new Color(0f, 0f, 0f, 1f); } }
 		public static Color yellow { get { return new Color(1f, 0.921568632f, 0.0156862754f, 1f); } }
-		public static Color cyan { get { return new Color(0f, 1f, 1f, 1f); } }
 		public static Color magenta { get { return new Color(1f, 0f, 1f, 1f); } }
-		public static Color gray { get { return new Color(0.5f, 0.5f, 0.5f, 1f); } }
-		public static Color grey { get { return new Color(0.5f, 0.5f, 0.5f, 1f); } }
-		public static Color clear { get { return new Color(0f, 0f, 0f, 0f); } }
 
 		// t is clamped to [0, 1].
 		public static Color Lerp(Color a, Color b, float t) {
@@ -59,30 +53,11 @@ namespace UnityEngine {
 	}
 
 	public static class ColorUtility {
-		static readonly Dictionary<string, string> named = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase) {
-			{ "red", "FF0000" }, { "cyan", "00FFFF" }, { "blue", "0000FF" }, { "darkblue", "0000A0" },
-			{ "lightblue", "ADD8E6" }, { "purple", "800080" }, { "yellow", "FFFF00" }, { "lime", "00FF00" },
-			{ "fuchsia", "FF00FF" }, { "white", "FFFFFF" }, { "silver", "C0C0C0" }, { "grey", "808080" },
-			{ "black", "000000" }, { "orange", "FFA500" }, { "brown", "A52A2A" }, { "maroon", "800000" },
-			{ "green", "008000" }, { "olive", "808000" }, { "navy", "000080" }, { "teal", "008080" },
-			{ "aqua", "00FFFF" }, { "magenta", "FF00FF" }
-		};
-
-		// Accepts #RGB, #RGBA, #RRGGBB, #RRGGBBAA and the named colours; alpha defaults to 1.
+		// Reads #RRGGBB and #RRGGBBAA (the forms the game's data uses); alpha defaults to 1.
 		public static bool TryParseHtmlString(string htmlString, out Color color) {
 			color = new Color(0f, 0f, 0f, 1f);
-			if (string.IsNullOrEmpty(htmlString)) return false;
-			string hex;
-			if (htmlString[0] == '#') {
-				hex = htmlString.Substring(1);
-			} else if (!named.TryGetValue(htmlString, out hex)) {
-				return false;
-			}
-			if (hex.Length == 3 || hex.Length == 4) {
-				char[] doubled = new char[hex.Length * 2];
-				for (int i = 0; i < hex.Length; i++) doubled[2 * i] = doubled[2 * i + 1] = hex[i];
-				hex = new string(doubled);
-			}
+			if (string.IsNullOrEmpty(htmlString) || htmlString[0] != '#') return false;
+			string hex = htmlString.Substring(1);
 			if (hex.Length != 6 && hex.Length != 8) return false;
 			byte[] parts = new byte[4] { 0, 0, 0, 255 };
 			for (int i = 0; i < hex.Length / 2; i++) {

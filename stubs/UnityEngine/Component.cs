@@ -20,7 +20,6 @@ namespace UnityEngine {
 		}
 
 		public T GetComponent<T>() { return attachedTo.GetComponent<T>(); }
-		public Component GetComponent(System.Type type) { return attachedTo.GetComponent(type); }
 		public T[] GetComponents<T>() { return attachedTo.GetComponents<T>(); }
 		public T GetComponentInChildren<T>() { return attachedTo.GetComponentInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return attachedTo.GetComponentsInChildren<T>(includeInactive); }
@@ -55,23 +54,18 @@ namespace UnityEngine {
 			EngineHost.AddInvoke(this, methodName, time, repeatRate);
 		}
 
-		public void CancelInvoke() { EngineHost.CancelInvoke(this, null); }
-
-		public void CancelInvoke(string methodName) { EngineHost.CancelInvoke(this, methodName); }
-
 		public Coroutine StartCoroutine(IEnumerator routine) {
 			return EngineHost.StartRoutine(this, routine, null);
 		}
 
 		// Finds the IEnumerator method by name (private ones and base classes' included).
-		public Coroutine StartCoroutine(string methodName, object value = null) {
-			MethodInfo method = EngineHost.FindMethod(GetType(), methodName, true, value);
+		public Coroutine StartCoroutine(string methodName) {
+			MethodInfo method = EngineHost.FindMethod(GetType(), methodName, false, null);
 			if (method == null || !typeof(IEnumerator).IsAssignableFrom(method.ReturnType)) {
 				Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
 				return null;
 			}
-			object[] args = method.GetParameters().Length == 1 ? new[] { value } : null;
-			IEnumerator routine = (IEnumerator)method.Invoke(this, args);
+			IEnumerator routine = (IEnumerator)method.Invoke(this, null);
 			return EngineHost.StartRoutine(this, routine, methodName);
 		}
 
@@ -91,8 +85,6 @@ namespace UnityEngine {
 	}
 
 	public sealed class Coroutine : YieldInstruction {
-		internal bool finished;
-
 		internal Coroutine() {
 		}
 	}

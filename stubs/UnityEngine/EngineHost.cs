@@ -140,14 +140,12 @@ namespace UnityEngine {
 			return found;
 		}
 
-		// Calls the message on the component if it has it; a returned IEnumerator runs as a coroutine.
+		// Calls the message on the component if it has it.
 		internal static bool Send(Component target, string name, object arg, bool withArg) {
 			MethodInfo m = FindMethod(target.GetType(), name, withArg, arg);
 			if (m == null) return false;
 			try {
-				object result = m.Invoke(target, m.GetParameters().Length == 1 ? new[] { arg } : null);
-				MonoBehaviour mb = target as MonoBehaviour;
-				if (result is IEnumerator && mb != null) StartRoutine(mb, (IEnumerator)result, null);
+				m.Invoke(target, m.GetParameters().Length == 1 ? new[] { arg } : null);
 			} catch (Exception e) {
 				LogException(e);
 			}
@@ -458,10 +456,6 @@ namespace UnityEngine {
 			invokes.Add(new InvokeCall { owner = owner, method = method, due = now + delay, rate = rate });
 		}
 
-		internal static void CancelInvoke(MonoBehaviour owner, string method) {
-			invokes.RemoveAll(i => ReferenceEquals(i.owner, owner) && (method == null || i.method == method));
-		}
-
 		// A repeating call fires at most once a frame and keeps its own schedule.
 		static void RunInvokes() {
 			foreach (InvokeCall call in invokes.ToArray()) {
@@ -485,11 +479,10 @@ namespace UnityEngine {
 		class Routine {
 			internal MonoBehaviour owner;
 			internal string name;
-			internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
-			internal object waitingFor;
+			internal IEnumerator body;
 			internal double waitUntil;
 			internal int steppedFrame;
-			internal Coroutine handle;
+			internal bool finished;
 		}
 
 		internal static Coroutine StartRoutine(MonoBehaviour owner, IEnumerator body, string name) {
@@ -498,60 +491,42 @@ namespace UnityEngine {
 				Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
 				return null;
 			}
-			Routine r = new Routine { owner = owner, name = name, handle = new Coroutine() };
-			r.stack.Push(body);
+			Routine r = new Routine { owner = owner, name = name, body = body };
 			routines.Add(r);
 			Step(r);
-			return r.handle;
+			return new Coroutine();
 		}
 
-		// Runs the coroutine to its next yield; a yielded IEnumerator runs nested until it ends.
+		// Runs the coroutine to its next yield: null waits a frame, WaitForSeconds its time.
 		static void Step(Routine r) {
 			r.steppedFrame = frameCount;
-			while (r.stack.Count > 0) {
-				IEnumerator top = r.stack.Peek();
-				bool more;
-				try {
-					more = top.MoveNext();
-				} catch (Exception e) {
-					LogException(e);
-					Finish(r);
-					return;
-				}
-				if (r.handle.finished) return;
-				if (!more) {
-					r.stack.Pop();
-					continue;
-				}
-				object yielded = top.Current;
-				if (yielded is IEnumerator) {
-					r.stack.Push((IEnumerator)yielded);
-					continue;
-				}
-				r.waitingFor = yielded;
-				WaitForSeconds wait = yielded as WaitForSeconds;
-				if (wait != null) r.waitUntil = now + wait.seconds;
+			bool more;
+			try {
+				more = r.body.MoveNext();
+			} catch (Exception e) {
+				LogException(e);
+				more = false;
+			}
+			if (!more) {
+				Finish(r);
 				return;
 			}
-			Finish(r);
+			WaitForSeconds wait = r.body.Current as WaitForSeconds;
+			r.waitUntil = wait != null ? now + wait.seconds : now;
 		}
 
 		static void Finish(Routine r) {
-			r.handle.finished = true;
+			r.finished = true;
 			routines.Remove(r);
 		}
 
-		// yield null and WaitForSeconds resume on a later frame; a yielded Coroutine once it has ended.
 		static bool Ready(Routine r) {
-			if (r.steppedFrame >= frameCount) return false;
-			if (r.waitingFor is WaitForSeconds) return now + Epsilon >= r.waitUntil;
-			Coroutine c = r.waitingFor as Coroutine;
-			return c == null || c.finished;
+			return r.steppedFrame < frameCount && now + Epsilon >= r.waitUntil;
 		}
 
 		static void RunRoutines() {
 			foreach (Routine r in routines.ToArray()) {
-				if (r.handle.finished) continue;
+				if (r.finished) continue;
 				if (r.owner.IsDestroyed || !r.owner.gameObject.activeInHierarchy) {
 					Finish(r);
 					continue;

@@ -38,7 +38,6 @@ namespace UnityEngine {
 
 		public static Object Instantiate(Object original) { return EngineHost.Clone(original); }
 
-		public static T Instantiate<T>(T original) where T : Object { return (T)EngineHost.Clone(original); }
 
 		// Components (or GameObjects) on objects active in the hierarchy only, in creation order.
 		public static T[] FindObjectsOfType<T>() where T : Object {

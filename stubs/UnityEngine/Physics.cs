@@ -27,7 +27,7 @@ namespace UnityEngine {
 					if (!IntersectFrontFace(origin, dir, world[tris[t]], world[tris[t + 1]], world[tris[t + 2]], out d)) continue;
 					if (d > maxDistance || (found && d >= hitInfo.distance)) continue;
 					found = true;
-					hitInfo = new RaycastHit(origin + dir * d, d, c, t / 3);
+					hitInfo = new RaycastHit(d, c, t / 3);
 				}
 			}
 			return found;
@@ -54,19 +54,12 @@ namespace UnityEngine {
 		}
 
 		public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true) {
-			if (!ValidLayers(layer1, layer2)) return;
 			ignored[layer1, layer2] = ignore;
 			ignored[layer2, layer1] = ignore;
 		}
 
 		public static bool GetIgnoreLayerCollision(int layer1, int layer2) {
-			return ValidLayers(layer1, layer2) && ignored[layer1, layer2];
-		}
-
-		static bool ValidLayers(int layer1, int layer2) {
-			if (layer1 >= 0 && layer1 < 32 && layer2 >= 0 && layer2 < 32) return true;
-			Debug.LogError("Layer numbers must be between 0 and 31");
-			return false;
+			return ignored[layer1, layer2];
 		}
 
 		internal static void ResetStandIn() {
@@ -75,19 +68,16 @@ namespace UnityEngine {
 	}
 
 	public struct RaycastHit {
-		Vector3 m_Point;
 		float m_Distance;
 		Collider m_Collider;
 		int m_TriangleIndex;
 
-		internal RaycastHit(Vector3 point, float distance, Collider collider, int triangleIndex) {
-			m_Point = point;
+		internal RaycastHit(float distance, Collider collider, int triangleIndex) {
 			m_Distance = distance;
 			m_Collider = collider;
 			m_TriangleIndex = triangleIndex;
 		}
 
-		public Vector3 point { get { return m_Point; } }
 		public float distance { get { return m_Distance; } }
 		public Collider collider { get { return m_Collider; } }
 		public int triangleIndex { get { return m_TriangleIndex; } }
@@ -131,7 +121,6 @@ namespace UnityEngine {
 	}
 
 	public class Rigidbody : Component {
-		[SerializeField] bool m_IsKinematic;
 		Vector3 m_Velocity;
 		bool m_Sleeping;
 
@@ -143,27 +132,14 @@ namespace UnityEngine {
 			}
 		}
 
-		public bool isKinematic {
-			get { return m_IsKinematic; }
-			set { m_IsKinematic = value; }
-		}
-
 		public void Sleep() {
 			m_Sleeping = true;
 			m_Velocity = Vector3.zero;
 		}
 
-		public bool IsSleeping() {
-			return m_Sleeping;
-		}
-
-		public void WakeUp() {
-			m_Sleeping = false;
-		}
-
 		// No gravity or contacts here: the body only carries its velocity.
 		void FixedUpdate() {
-			if (m_IsKinematic || m_Sleeping || m_Velocity == Vector3.zero) return;
+			if (m_Sleeping || m_Velocity == Vector3.zero) return;
 			transform.position = transform.position + m_Velocity * Time.fixedDeltaTime;
 		}
 	}

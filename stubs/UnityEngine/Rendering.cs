@@ -15,49 +15,20 @@ namespace UnityEngine {
 
 		public int vertexCount { get { return m_Vertices.Length; } }
 
+		// As in Unity, the arrays are copied in and out.
 		public Vector3[] vertices {
 			get { return (Vector3[])m_Vertices.Clone(); }
-			set {
-				Vector3[] v = value ?? new Vector3[0];
-				foreach (int index in m_Triangles) {
-					if (index >= v.Length) {
-						Debug.LogError("Mesh.vertices is too small. The supplied vertex array has less vertices than are referenced by the triangles array.");
-						return;
-					}
-				}
-				if (v.Length != m_Vertices.Length) m_Colors = new Color[0];
-				m_Vertices = (Vector3[])v.Clone();
-			}
+			set { m_Vertices = (Vector3[])value.Clone(); }
 		}
 
 		public int[] triangles {
 			get { return (int[])m_Triangles.Clone(); }
-			set {
-				int[] t = value ?? new int[0];
-				if (t.Length % 3 != 0) {
-					Debug.LogError("Failed setting triangles. The number of supplied triangle indices must be a multiple of 3.");
-					return;
-				}
-				foreach (int index in t) {
-					if (index < 0 || index >= m_Vertices.Length) {
-						Debug.LogError("Failed setting triangles. Some indices are referencing out of bounds vertices.");
-						return;
-					}
-				}
-				m_Triangles = (int[])t.Clone();
-			}
+			set { m_Triangles = (int[])value.Clone(); }
 		}
 
 		public Color[] colors {
 			get { return (Color[])m_Colors.Clone(); }
-			set {
-				Color[] c = value ?? new Color[0];
-				if (c.Length != 0 && c.Length != m_Vertices.Length) {
-					Debug.LogError("Mesh.colors is out of bounds. The supplied array needs to be the same size as the Mesh.vertices array.");
-					return;
-				}
-				m_Colors = (Color[])c.Clone();
-			}
+			set { m_Colors = (Color[])value.Clone(); }
 		}
 
 		internal Mesh InstanceFor(object newOwner) {
@@ -89,13 +60,7 @@ namespace UnityEngine {
 	}
 
 	public class Renderer : Component {
-		[SerializeField] bool m_Enabled = true;
 		[SerializeField] Material m_Material;
-
-		public bool enabled {
-			get { return m_Enabled; }
-			set { m_Enabled = value; }
-		}
 
 		public Material sharedMaterial {
 			get { return m_Material; }
@@ -126,19 +91,15 @@ namespace UnityEngine {
 		internal object owner;
 
 		public Material(Shader shader) {
-			this.shader = shader;
 			name = "";
 		}
 
 		public Material(Material source) {
-			shader = source.shader;
 			name = source.name;
 			foreach (var p in source.colors) colors[p.Key] = p.Value;
 			foreach (var p in source.floats) floats[p.Key] = p.Value;
 			foreach (var p in source.matrices) matrices[p.Key] = p.Value;
 		}
-
-		public Shader shader { get; set; }
 
 		public Color color {
 			get { return GetColor("_Color"); }
@@ -165,11 +126,6 @@ namespace UnityEngine {
 
 		public void SetMatrix(string name, Matrix4x4 value) {
 			matrices[name] = value;
-		}
-
-		public Matrix4x4 GetMatrix(string name) {
-			Matrix4x4 value;
-			return matrices.TryGetValue(name, out value) ? value : default(Matrix4x4);
 		}
 	}
 

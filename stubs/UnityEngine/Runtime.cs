@@ -2,7 +2,6 @@
 // KeyCode, GUI, Gizmos, SystemInfo (engine stand-in written for this project, not Unity's code).
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.Reflection;
 using System.Text.Json;
 using System.Text.Json.Serialization;
@@ -10,13 +9,10 @@ using System.Text.Json.Serialization.Metadata;
 
 namespace UnityEngine {
 	public static class Time {
-		static readonly Stopwatch clock = Stopwatch.StartNew();
-
 		// Inside FixedUpdate, time is the fixed step's time and deltaTime the fixed step, as in Unity.
 		public static float time { get { return (float)(EngineHost.inFixedStep ? EngineHost.fixedNow : EngineHost.now); } }
 		public static float deltaTime { get { return EngineHost.inFixedStep ? fixedDeltaTime : EngineHost.frameDelta; } }
 		public static float fixedDeltaTime { get; set; } = 0.02f;
-		public static float realtimeSinceStartup { get { return (float)clock.Elapsed.TotalSeconds; } }
 		public static int frameCount { get { return EngineHost.frameCount; } }
 	}
 
@@ -36,9 +32,7 @@ namespace UnityEngine {
 		public static void Log(object message) { Console.WriteLine(Text(message)); }
 		public static void LogWarning(object message) { Console.Error.WriteLine("Warning: " + Text(message)); }
 		public static void LogError(object message) { Console.Error.WriteLine("Error: " + Text(message)); }
-		public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
 		public static void LogWarningFormat(string format, params object[] args) { LogWarning(string.Format(format, args)); }
-		public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
 		public static void LogException(Exception exception) { EngineHost.LogException(exception); }
 
 		static string Text(object message) { return message == null ? "Null" : message.ToString(); }
@@ -49,11 +43,9 @@ namespace UnityEngine {
 		static readonly Dictionary<string, object> values = new Dictionary<string, object>();
 
 		public static void SetInt(string key, int value) { values[key] = value; }
-		public static void SetFloat(string key, float value) { values[key] = value; }
 		public static void SetString(string key, string value) { values[key] = value; }
 
 		public static int GetInt(string key, int defaultValue = 0) { return Get(key, defaultValue); }
-		public static float GetFloat(string key, float defaultValue = 0f) { return Get(key, defaultValue); }
 		public static string GetString(string key, string defaultValue = "") { return Get(key, defaultValue); }
 
 		static T Get<T>(string key, T defaultValue) {
@@ -61,10 +53,7 @@ namespace UnityEngine {
 			return values.TryGetValue(key, out value) && value is T ? (T)value : defaultValue;
 		}
 
-		public static bool HasKey(string key) { return values.ContainsKey(key); }
-		public static void DeleteKey(string key) { values.Remove(key); }
 		public static void DeleteAll() { values.Clear(); }
-		public static void Save() { }
 	}
 
 	// Public fields only (no properties), as Unity's JsonUtility.
@@ -83,10 +72,8 @@ namespace UnityEngine {
 			}
 		}
 
-		public static string ToJson(object obj, bool prettyPrint = false) {
-			if (obj == null) return "";
-			JsonSerializerOptions o = prettyPrint ? new JsonSerializerOptions(options) { WriteIndented = true } : options;
-			return JsonSerializer.Serialize(obj, obj.GetType(), o);
+		public static string ToJson(object obj) {
+			return JsonSerializer.Serialize(obj, obj.GetType(), options);
 		}
 
 		public static T FromJson<T>(string json) {
@@ -97,9 +84,7 @@ namespace UnityEngine {
 
 	public enum KeyCode {
 		None = 0,
-		Return = 13,
-		Escape = 27,
-		Space = 32
+		Escape = 27
 	}
 
 	// Keys are pressed by the host (EngineHost.PressKeyUp).

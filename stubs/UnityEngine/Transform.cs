@@ -24,14 +24,7 @@ namespace UnityEngine {
 			set { localRot = (object)parentTransform == null ? value : Quaternion.Inverse(parentTransform.rotation) * value; }
 		}
 
-		public Vector3 eulerAngles {
-			get { return rotation.eulerAngles; }
-			set { rotation = Quaternion.Euler(value); }
-		}
-
 		public Vector3 forward { get { return rotation * Vector3.forward; } }
-		public Vector3 up { get { return rotation * Vector3.up; } }
-		public Vector3 right { get { return rotation * Vector3.right; } }
 
 		// Local point -> world point: scale, rotate, translate, then the same for each parent.
 		public Vector3 TransformPoint(Vector3 point) {
@@ -85,9 +78,7 @@ namespace UnityEngine {
 			if (wasActive != nowActive && !gameObject.IsDestroyed) EngineHost.HierarchyActiveChanged(gameObject, nowActive);
 		}
 
-		public int childCount { get { return children.Count; } }
 
-		public Transform GetChild(int index) { return children[index]; }
 
 		// A child by name or by path ("Child/Grandchild"); inactive children are found too.
 		public Transform Find(string n) {

@@ -10,6 +10,7 @@ namespace Ru.Mirefen.SocketMessagingV2 {
 		/// Колбэк на подключение к нам другого игрока.
 		/// </summary>
 		public Action<Connection> OnReceiveConnectionCallback = connection => { };
+		private MessageReceiver messageReceiver;
 
 		public BaseClient(int bufferSize, int maxConnections, int serverPort, ConnectionCreator connectionCreator = null) {
 			BufferSize = bufferSize;
@@ -23,7 +24,7 @@ namespace Ru.Mirefen.SocketMessagingV2 {
 
 			ConnectionManager = new ConnectionManager(this, connectionCreator);
 			ConnectionManager.OnReceiveConnection += connection => OnReceiveConnectionCallback(connection);
-			MessageReceiver = new MessageReceiver(bufferSize,
+			messageReceiver = new MessageReceiver(bufferSize,
 				ConnectionManager.OnConnectedEventCallback,
 				ConnectionManager.OnDisconnectEventCallback,
 				ConnectionManager.OnDataEventCallback,
@@ -38,13 +39,12 @@ namespace Ru.Mirefen.SocketMessagingV2 {
 		/// </summary>
 		public int ServerSocket { get; private set; }
 		public ConnectionManager ConnectionManager { get; private set; }
-		public MessageReceiver MessageReceiver { get; private set; }
 
 		/// <summary>
 		/// Принимаем все накопившиеся пакеты.
 		/// </summary>
 		public void Update() {
-			MessageReceiver.Update();
+			messageReceiver.Update();
 		}
 
 		/// <summary>

@@ -31,16 +31,16 @@ namespace Ru.Mirefen.AirhockeyVR.Game
         public UnityEvent OnMenuOpen;
 
         private PlayBeginsTweener playBeginsTweener;
+        private int myCount;
+        private int botCount;
 
         public GameStatus CurrentStatus { get; private set; }
-        public int MyCount { get; private set; }
-        public int BotCount { get; private set; }
 
         public void StartNewGame()
         {
             FreeGameInfo.IncrementSinglePlayerGamesCount();
-            MyCount = 0;
-            BotCount = 0;
+            myCount = 0;
+            botCount = 0;
             OnPreGameStart.Invoke();
             playBeginsTweener.Show();
             CurrentStatus = GameStatus.GameStarting;
@@ -75,7 +75,7 @@ namespace Ru.Mirefen.AirhockeyVR.Game
         /// </summary>
         public void GoalToMe()
         {
-            BotCount++;
+            botCount++;
             CheckIfHasWinner();
         }
 
@@ -84,17 +84,17 @@ namespace Ru.Mirefen.AirhockeyVR.Game
         /// </summary>
         public void GoalToBot()
         {
-            MyCount++;
+            myCount++;
             CheckIfHasWinner();
         }
 
         private void CheckIfHasWinner()
         {
-            if (MyCount == ScoreLimit)
+            if (myCount == ScoreLimit)
             {
                 Finish(PlayerType.Main);
             }
-            else if (BotCount == ScoreLimit)
+            else if (botCount == ScoreLimit)
             {
                 Finish(PlayerType.Bot);
             }
