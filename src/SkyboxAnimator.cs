@@ -61,6 +61,10 @@ public class SkyboxAnimator : MonoBehaviour
     {
         // Pushes Value to the shader every frame so animated or inspector changes show at once.
         TargetMaterial.SetFloat(FloatName, Value);
+        SetMatrix(ref BackMatrix);
+        SetMatrix(ref MiddleMatrix);
+        SetMatrix(ref FrontMatrix);
+        SetMatrix(ref BackgroundMatrix);
     }
 
     void SetMatrix(ref SkyboxMatrixRotationData matrix)

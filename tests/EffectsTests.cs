@@ -184,6 +184,20 @@ namespace Tests
             Assert.Equal(2, Object.FindObjectsOfType<EffectSettings>().Count(e => e.Target == meteors.Target));
         }
 
+        // Job 2: the skybox's four layers turn about y at their speeds, 1 to 4 degrees a second.
+        [Fact]
+        public void SkyboxMatricesTurnAtTheirSpeeds()
+        {
+            var animator = Create("Animator").AddComponent<SkyboxAnimator>();
+            animator.TargetMaterial = new Material(Shader.Find("Skybox"));
+            Run(2f);
+            var layers = new[] { "Back", "Middle", "Front", "Background" };
+            for (int i = 0; i < layers.Length; i++)
+            {
+                Assert.Equal(2f * (i + 1), System.Math.Asin(animator.TargetMaterial.GetMatrix(layers[i]).m02) * 180 / System.Math.PI, 2);
+            }
+        }
+
         // Rule: the effect level swaps the plane sets, stops or plays particles, freezes the whirlwind.
         [Fact]
         public void EffectLevelSwitch()
@@ -208,19 +222,26 @@ namespace Tests
             Assert.NotEqual(frozen, wind.transform.position);
         }
 
-        // Job 3 and rule: a 1 s part looped 3 times plays 3 s, then the next, played once; none after the last.
-        [Fact]
-        public void SongPlaysPartsInTurn()
+        // Parts of a 1 s clip, looped the given counts.
+        private static Song MakeSong(params int[] loopCounts)
         {
-            var song = new Song { Parts = new SongPart[2] };
-            for (int i = 0; i < 2; i++)
+            var song = new Song { Parts = new SongPart[loopCounts.Length] };
+            for (int i = 0; i < loopCounts.Length; i++)
             {
                 var go = Create("Part");
                 go.AddComponent<AudioSource>().clip = AudioClip.Create("clip", 1000, 1, 1000, false);
                 song.Parts[i] = go.AddComponent<SongPart>();
-                song.Parts[i].LoopCount = 3 - 2 * i;
+                song.Parts[i].LoopCount = loopCounts[i];
                 song.Parts[i].PlayingSource = go.GetComponent<AudioSource>();
             }
+            return song;
+        }
+
+        // Job 3 and rule: a 1 s part looped 3 times plays 3 s, then the next, played once; none after the last.
+        [Fact]
+        public void SongPlaysPartsInTurn()
+        {
+            var song = MakeSong(3, 1);
             var sources = song.Parts.Select(p => p.PlayingSource).ToArray();
             song.Play();
             Run(2.6f);
@@ -237,6 +258,38 @@ namespace Tests
             Run(1f);
             Assert.False(sources[0].isPlaying || sources[1].isPlaying);
             Assert.Empty(EngineHost.Exceptions);
+        }
+
+        // Rule: a part played again plays all its loops again: 1 s looped twice is 2 s each time.
+        [Fact]
+        public void ReplayedPartKeepsItsLoopCount()
+        {
+            var part = MakeSong(2).Parts[0];
+            for (int pass = 0; pass < 2; pass++)
+            {
+                part.Play();
+                Run(1.9f);
+                Assert.True(part.PlayingSource.isPlaying);
+                Run(0.2f);
+                Assert.False(part.PlayingSource.isPlaying);
+            }
+        }
+
+        // Job 3: the music component plays the song only while the music setting is on.
+        [Fact]
+        public void MusicFollowsTheMusicSetting()
+        {
+            Settings.MusicOn = false;
+            var music = Create("Music").AddComponent<MusicPlayer>();
+            music.Song = MakeSong(1);
+            var source = music.Song.Parts[0].PlayingSource;
+            Run(0.1f);
+            Assert.False(source.isPlaying);
+            Settings.MusicOn = true;
+            Run(0.1f);
+            Assert.True(source.isPlaying);
+            Settings.MusicOn = false;
+            Assert.False(source.isPlaying);
         }
     }
 }

@@ -131,6 +131,9 @@ namespace Tests
                 Assert.Equal("game_result my_count=0,rival_count=1,completion=Complete", Data(Analytics.SentEvents.Last()));
                 Assert.True(RunUntil(() => connection.Status == Connection.ConnectionStatus.Disconnected));
                 Assert.True(RunUntil(() => peer.Output.Contains("message: The other player has left the game")));
+                Assert.Equal(GameStatus.Menu, game.CurrentStatus);
+                Assert.False(device.MessageText.gameObject.activeSelf);
+                Assert.Single(Analytics.SentEvents, sent => sent.Key == "game_result");
             }
         }
 

@@ -83,6 +83,16 @@ namespace Tests
             Assert.Single(rig.CenterEyeAnchor.GetComponents<Camera>());
         }
 
+        /// The Cardboard setup's resolution setter sets the screen to its size, full screen.
+        [Fact]
+        public void Cardboard_SetsTheScreenToTheSettersSize()
+        {
+            var rig = Rig();
+            rig.SetPlatform(Cardboard);
+            Run(0.02f);
+            Assert.Equal(new[] { 1280, 720 }, new[] { Screen.width, Screen.height });
+        }
+
         private static RespawnPoint Point(PlayerType type, float x, float z)
         {
             var table = GameObject.Find("Table") ?? Create("Table");

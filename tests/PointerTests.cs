@@ -79,6 +79,19 @@ namespace Tests
             Assert.Equal(new[] { "in", "out", "in", "out" }, log);
         }
 
+        /// Disable clears the entered flag, so an enter after enable raises OnEnter again.
+        [Fact]
+        public void EnterAfterReEnableRaisesEnter()
+        {
+            var state = Add<IEnterStateImpl>("Item");
+            Track(state.OnEnterEvent, state.OnExitEvent);
+            state.OnListButtonEnter();
+            state.gameObject.SetActive(false);
+            state.gameObject.SetActive(true);
+            state.OnListButtonEnter();
+            Assert.Equal(new[] { "in", "out", "in" }, log);
+        }
+
         /// Steps per 30 Hz tick from MinAlpha up on enter, back down from there on exit.
         [Fact]
         public void ButtonTweenerFadesImageAlphaOnTicks()

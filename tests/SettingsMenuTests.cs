@@ -163,6 +163,19 @@ namespace Tests
         }
 
         [Fact]
+        public void TogglesShowTheSettingPickedInTheList()
+        {
+            Build();
+            game.OnPointerEnter();
+            Run(5.5f);
+            Click(typeItem);
+            Click(types[0]);
+            Assert.True(Shows(typeItem, "SinglePlayer", "MultiPlayer"));
+            Click(types[2]);
+            Assert.True(Shows(typeItem, "MultiPlayer", "SinglePlayer") && Shows(mpItem, "WAN", "LAN"));
+        }
+
+        [Fact]
         public void DisabledButtonsAndItemsStayInert()
         {
             Settings.CurrentGameType = GT.MultiPlayer;

@@ -94,6 +94,7 @@ namespace UnityEngine {
 			clicks.Clear();
 			QuitRequested = false;
 			PlayerPrefs.DeleteAll();
+			Screen.SetResolution(0, 0, false);
 			Random.ResetStandIn();
 			UnityEngine.Networking.NetworkTransport.Shutdown();
 			Physics.ResetStandIn();

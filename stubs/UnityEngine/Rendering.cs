@@ -127,6 +127,11 @@ namespace UnityEngine {
 		public void SetMatrix(string name, Matrix4x4 value) {
 			matrices[name] = value;
 		}
+
+		public Matrix4x4 GetMatrix(string name) {
+			Matrix4x4 value;
+			return matrices.TryGetValue(name, out value) ? value : default(Matrix4x4);
+		}
 	}
 
 	public class Shader : Object {

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine's runtime services: Time, Application, Debug, PlayerPrefs, JsonUtility, Input,
-// KeyCode, GUI, Gizmos, SystemInfo (engine stand-in written for this project, not Unity's code).
+// KeyCode, GUI, Gizmos, SystemInfo, Screen (engine stand-in written for this project, not Unity's code).
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -106,5 +106,16 @@ namespace UnityEngine {
 
 	public static class SystemInfo {
 		public static string deviceModel { get { return Environment.MachineName; } }
+	}
+
+	// Holds the resolution last set; nothing is drawn.
+	public static class Screen {
+		public static int width { get; private set; }
+		public static int height { get; private set; }
+
+		public static void SetResolution(int width, int height, bool fullscreen) {
+			Screen.width = width;
+			Screen.height = height;
+		}
 	}
 }

@@ -9,6 +9,7 @@ namespace Ru.Mirefen.VRPlatformSwitcher
         // Use this for initialization
         private void Start()
         {
+            Screen.SetResolution(Width, Height, true);
         }
     }
 }

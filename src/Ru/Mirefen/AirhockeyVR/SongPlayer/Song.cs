@@ -35,8 +35,7 @@ namespace Ru.Mirefen.AirhockeyVR.SongPlayer
         }
 
         /// <summary>
-        /// Adds the listener again on every call, so repeated Stop calls make each part advance the
-        /// song more than once.
+        /// Adds the listener again on every call; Init removes the repeats before the next play.
         /// </summary>
         void Flush()
         {

@@ -31,6 +31,7 @@ namespace Ru.Mirefen.AirhockeyVR.SongPlayer
         public void Play(float delay = 0)
         {
             currentLoop = 0;
+            lastPlayingTime = 0;
             // LoopCount 0 or 1 plays once; otherwise it loops until Update turns looping off.
             PlayingSource.loop = LoopCount > 1;
             PlayingSource.PlayDelayed(delay);

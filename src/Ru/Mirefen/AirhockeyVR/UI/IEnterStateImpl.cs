@@ -57,11 +57,11 @@ namespace Ru.Mirefen.AirhockeyVR.UI
         }
 
         /// <summary>
-        /// Raises exit on disable without clearing isEntered, so a later enter on a still-entered
-        /// object raises nothing.
+        /// Raises exit on disable and clears isEntered, so a later enter raises OnEnter again.
         /// </summary>
         private void OnDisable()
         {
+            isEntered = false;
             OnExitEvent.Invoke();
         }
     }

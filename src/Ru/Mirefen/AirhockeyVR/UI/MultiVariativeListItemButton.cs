@@ -68,7 +68,14 @@ namespace Ru.Mirefen.AirhockeyVR.UI
         private void Awake()
         {
             GetComponent<Button>().onClick.AddListener(OnClick);
+            Settings.OnGameTypeChange.AddListener(OnSettingChange);
+            Settings.OnMultiPlayerTypeChange.AddListener(OnSettingChange);
             // Shows the variant of the current setting; done here, as a subclass may hide Start.
+            OnSettingChange();
+        }
+
+        private void OnSettingChange()
+        {
             variationsContainer.Select(GetMetaData());
             variationsContainer.ShowCurrent();
         }

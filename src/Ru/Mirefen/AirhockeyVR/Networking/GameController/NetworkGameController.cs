@@ -55,7 +55,8 @@ namespace Ru.Mirefen.AirhockeyVR.Networking.GameController
         public void StopGame()
         {
             // Stopping the synchronizer also closes the connection before the finish callback
-            // runs.
+            // runs. Status goes to Menu before the close, so the disconnect handler ignores it.
+            CurrentStatus = GameStatus.Menu;
             GameStateSynchronizer.Stop();
             MotionController.StopGame();
             OnGameFinishCallback(PlayerType.Unknown);
