@@ -30,6 +30,11 @@ public class OVRTouchpadSimpleHelper : UnityEngine.MonoBehaviour
         OVRTouchpad.TouchHandler += EventCallback;
     }
 
+    private void OnDestroy()
+    {
+        OVRTouchpad.TouchHandler -= EventCallback;
+    }
+
 
     private void Update()
     {

@@ -198,7 +198,8 @@ namespace Tests
             }
         }
 
-        // Rule: the effect level swaps the plane sets, stops or plays particles, freezes the whirlwind.
+        // Rule: the effect level swaps the plane sets, stops or plays particles, freezes the whirlwind; a destroyed
+        // whirlwind no longer moves.
         [Fact]
         public void EffectLevelSwitch()
         {
@@ -220,6 +221,10 @@ namespace Tests
             Assert.False(live.LowQualityPlanes.activeSelf);
             Assert.True(live.HighQualityPlanes.activeSelf && stars.isPlaying && wind.isPlaying);
             Assert.NotEqual(frozen, wind.transform.position);
+            Object.Destroy(wind.gameObject);
+            frozen = wind.transform.position;
+            Run(0.5f);
+            Assert.Equal(frozen, wind.transform.position);
         }
 
         // Parts of a 1 s clip, looped the given counts.

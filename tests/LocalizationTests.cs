@@ -115,7 +115,8 @@ namespace Tests
         }
 
         /// <summary>
-        /// Duplicate keys: the first wins; a word with no key and a value with no language are skipped.
+        /// Duplicate keys: the first wins; a word with no key and a value with no language are skipped;
+        /// a language that only another word has is not found.
         /// </summary>
         [Fact]
         public void ParserKeepsFirstDuplicateAndSkipsWordsWithoutKey()
@@ -130,12 +131,14 @@ namespace Tests
             string result;
             Assert.True(info.Get("a", "english", out result));
             Assert.Equal("first", result);
+            Assert.False(info.Get("a", "russian", out result));
+            Assert.Equal(string.Empty, result);
             Assert.Single(info.Values["a"]);
             Assert.Contains("already contained this key : a", log.ToString());
         }
 
         /// <summary>
-        /// A file with no (keyed) words fails, and the Localizator reports it.
+        /// A file with no (keyed) words fails, and the Localizator reports it without throwing.
         /// </summary>
         [Theory]
         [InlineData("<Localization></Localization>")]
@@ -149,13 +152,15 @@ namespace Tests
             root.SetActive(false);
             var failed = root.AddComponent<Localizator>();
             failed.XmlTextAsset = new TextAsset(xml);
+            failed.DefaultLanguage = "english";
             root.SetActive(true);
             Assert.False(failed.IsOK);
+            Assert.Empty(EngineHost.Exceptions);
         }
 
         /// <summary>
         /// The choicer colours every Image and Text under canvases (inactive included) from the shipped palettes,
-        /// recolours on a palette change, and an enabled object colours itself.
+        /// recolours on a palette change, and an enabled object colours itself, once the palette is read.
         /// </summary>
         [Fact]
         public void PaletteColoursCanvasAndFollowsChanges()
@@ -170,8 +175,10 @@ namespace Tests
             button.SetActive(false);
             var accent = button.AddComponent<Image>();
             button.AddComponent<MaterialColorBehavior>().ColorType = MaterialPalette.ColorType.Accent;
-            var root = Create("Palette");
+            var root = Create("Palette", canvas);
             root.SetActive(false);
+            var badge = root.AddComponent<Image>();
+            root.AddComponent<MaterialColorBehavior>();
             root.AddComponent<MaterialPalette>().ColorsXML = new TextAsset(ResourceText("Colors.xml"));
             var choicer = root.AddComponent<MaterialPaletteChoicer>();
             root.SetActive(true);
@@ -179,6 +186,7 @@ namespace Tests
             Assert.Equal(Hex("#FFCDD2"), image.color);
             Assert.Equal(Hex("#FFCDD2"), text.color);
             Assert.Equal(Hex("#FF5252"), accent.color);
+            Assert.Equal(Hex("#F44336"), badge.color);
             choicer.AccentPalette = MaterialPalette.Palete.Green;
             Assert.Equal(Hex("#69F0AE"), accent.color);
             Assert.Equal(Hex("#FFCDD2"), text.color);

@@ -41,13 +41,14 @@ namespace Tests
             return rect;
         }
 
-        /// Raised once per change of the entered state, relatives' included; disabling exits.
+        /// Raised once per change of the entered state, relatives' included (each other's too); disabling exits.
         [Fact]
         public void ControllerFollowsOwnAndRelativeStates()
         {
             var group = Add<PointnerEnterExitController>("Group");
             var part = Add<PointnerEnterExitController>("Part");
             group.RelativeControllers = new[] { part };
+            part.RelativeControllers = new[] { group };
             Track(group.OnEnter, group.OnExit);
             Run(0.02f);
             part.OnPointerEnter(data);
@@ -92,10 +93,12 @@ namespace Tests
             Assert.Equal(new[] { "in", "out", "in" }, log);
         }
 
-        /// Steps per 30 Hz tick from MinAlpha up on enter, back down from there on exit.
+        /// Steps per 30 Hz tick from MinAlpha up on enter, back down from there on exit; a destroyed
+        /// tweener root is made again.
         [Fact]
         public void ButtonTweenerFadesImageAlphaOnTicks()
         {
+            Object.Destroy(TweenerTools.RootTweenerObject);
             var image = Add<Image>("Button");
             var tweener = image.gameObject.AddComponent<ControlButtonTweener>();
             tweener.TargetImage = image;
@@ -110,6 +113,7 @@ namespace Tests
             Assert.Equal(0.5333f, image.color.a, 3);
             Run(1);
             Assert.Equal(0.4f, image.color.a, 4);
+            Assert.True(Object.FindObjectOfType<AlphaTweener>().transform.parent.gameObject);
         }
 
         /// Disabled: fades out, deactivates at 0; enabled again: fades in.
@@ -151,10 +155,14 @@ namespace Tests
             return view;
         }
 
-        /// Gaze 50 below the pivot reads -0.5 while inside: the list scrolls, the indicator follows.
+        /// Gaze 50 below the centre reads -0.5 while inside: the list scrolls, the indicator follows.
+        /// The gaze meets the plane at any length of its direction.
         [Fact]
         public void GazeScrollsListWhilePointerInside()
         {
+            Vector3 point;
+            Assert.True(MathTools.LinePlaneIntersection(out point, Vector3.zero, new Vector3(0, 2, 0), Vector3.up, new Vector3(0, 5, 0)));
+            Assert.Equal(new Vector3(0, 5, 0), point);
             var view = LookScroll(new Vector3(0, 20, -150), Quaternion.Euler(45, 0, 0));
             var viewport = view.LookScrollViewport;
             viewport.OnPointerEnter(data);

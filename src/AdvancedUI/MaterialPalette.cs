@@ -176,12 +176,11 @@ namespace AdvancedUI
         /// <param name="colorType">Color type.</param>
         public Color GetColor(Palete palete, ColorType colorType)
         {
-            // A palette missing from the XML throws KeyNotFoundException here, not null, so the
-            // white fallback is never reached; a missing colour type throws too.
-            var p = this.palettes[palete.Description()];
-            if (p != null)
+            // A palette or colour type missing from the XML falls back to white.
+            PaletteEntity p;
+            Color c;
+            if (this.palettes.TryGetValue(palete.Description(), out p) && p.Colors.TryGetValue(colorType.Description(), out c))
             {
-                var c = p.Colors[colorType.Description()];
                 return c;
             }
 
@@ -343,10 +342,10 @@ namespace AdvancedUI
         public static void SetColorToGameObject(GameObject target)
         {
             // Scene-wide lookup; with no choicer present, nothing is coloured and nothing is
-            // logged.
+            // logged. Before the palette is parsed the choicer's own start colours everything.
             var materialPaletteChoicer = FindObjectOfType<MaterialPaletteChoicer>();
 
-            if (materialPaletteChoicer == null)
+            if (materialPaletteChoicer == null || materialPaletteChoicer.materialPalette == null || !materialPaletteChoicer.materialPalette.IsInit)
             {
                 return;
             }

@@ -53,14 +53,14 @@ namespace AdvancedUI.Localization
         }
 
         /// <summary>
-        /// Languages is the union over all keys, so a key that lacks a language passing this check
-        /// throws KeyNotFoundException at the indexer.
+        /// A key that lacks the language fails like an unknown language, even when another key
+        /// has it.
         /// </summary>
         public bool Get(string key, string language, out string result)
         {
             if(Keys.Contains(key))
             {
-                if(Languages.Contains(language))
+                if(values[key].ContainsKey(language))
                 {
                     // Reads the backing field, so Values must have been assigned before Get is
                     // called.
@@ -124,7 +124,16 @@ namespace AdvancedUI.Localization
 
         public static bool Parse(string xml, out LocalizationInfo result)
         {
-            return ParseXml(xml, out result);
+            try
+            {
+                return ParseXml(xml, out result);
+            }
+            catch (System.Xml.XmlException exception)
+            {
+                Debug.LogError(exception.Message);
+                result = new LocalizationInfo();
+                return false;
+            }
         }
 
         private static bool ParseXml(string xml, out LocalizationInfo localizationInfoResult)
@@ -132,7 +141,7 @@ namespace AdvancedUI.Localization
             System.Xml.XmlDocument xmlDocument = new System.Xml.XmlDocument();
             // With no resolver, external entities and DTDs are not fetched while loading.
             xmlDocument.XmlResolver = null;
-            // Malformed XML makes LoadXml throw; nothing here catches it.
+            // Malformed XML makes LoadXml throw; Parse turns that into a failed result.
             xmlDocument.LoadXml(xml);
 
             System.Xml.XmlNodeList wordNodes = xmlDocument.SelectNodes(WordNodesXPath);
@@ -230,7 +239,7 @@ namespace AdvancedUI
         /// </summary>
         void OnGUI()
         {
-            if (localizator)
+            if (localizator && localizator.IsOK)
             {
                 var languages = localizator.Languages;
                 for (int buttonNumber = 0; buttonNumber < languages.Count; buttonNumber++)
@@ -291,8 +300,8 @@ namespace AdvancedUI.Localization
         }
 
         /// <summary>
-        /// Throws while localizationInfo is null, for example after a failed parse, unlike Info,
-        /// which retries.
+        /// Throws while localizationInfo is null, when no asset was assigned, unlike Info, which
+        /// retries.
         /// </summary>
         public System.Collections.Generic.List<string> Languages { get { return localizationInfo.Languages; } }
 
@@ -343,8 +352,8 @@ namespace AdvancedUI.Localization
             }
             LocalizationInfo localizationInfoResult;
             IsOK = LocalizationParser.Parse(XmlTextAsset.text, out localizationInfoResult);
-            // A failed parse leaves the info null, so later use of Languages or Keys throws.
-            localizationInfo = IsOK ? localizationInfoResult : null;
+            // A failed parse keeps the parser's empty info, which has no keys or languages.
+            localizationInfo = localizationInfoResult;
 
             // Fires OnLanguageChange when DefaultLanguage exists, after listeners set up earlier
             // in Awake are registered.

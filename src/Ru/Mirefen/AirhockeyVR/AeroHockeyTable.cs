@@ -23,7 +23,7 @@ namespace Ru.Mirefen.AirhockeyVR
                 {
                     instance = FindObjectOfType<AeroHockeyTable>();
                 }
-                if (instance.IsDestroyed)
+                if (instance != null && instance.IsDestroyed)
                 {
                     instance = FindObjectOfType<AeroHockeyTable>();
                 }

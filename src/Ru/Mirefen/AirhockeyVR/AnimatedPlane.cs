@@ -75,6 +75,12 @@ namespace Ru.Mirefen.AirhockeyVR
             ThirtyFPSTween.Instance.OnTick += Handle;
         }
 
+        void OnDestroy()
+        {
+            Settings.OnEffectLevelChange.RemoveListener(CheckQuality);
+            ThirtyFPSTween.Instance.OnTick -= Handle;
+        }
+
         void CheckQuality()
         {
             isLowQuality = Settings.CurrentEffectLevel == Settings.EffectLevel.Low;

@@ -49,6 +49,10 @@ namespace Ru.Mirefen.AirhockeyVR {
             OnGameStart();
         }
 
+        private void OnDestroy() {
+            Settings.OnEffectLevelChange.RemoveListener(Check);
+        }
+
         private void Check() {
             bool high = Settings.CurrentEffectLevel == Settings.EffectLevel.High;
             HighQualityPlanes.SetActive(high);

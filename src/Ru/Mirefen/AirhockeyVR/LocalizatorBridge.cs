@@ -14,6 +14,10 @@ namespace Ru.Mirefen.AirhockeyVR {
             Localizator.Language = Settings.CurrentLanguage;
         }
 
+        private void OnDestroy() {
+            Settings.OnLanguageChange.RemoveListener(OnLanguageChange);
+        }
+
         private void OnLanguageChange(string language) {
             Localizator.Language = language;
         }

@@ -45,6 +45,10 @@ namespace Ru.Mirefen.AirhockeyVR {
             ThirtyFPSTween.Instance.OnTick += OnTick;
         } 
 
+        private void OnDestroy() {
+            ThirtyFPSTween.Instance.OnTick -= OnTick;
+        }
+
         private void OnTick(float time, float deltaTime) {
             switch (currentStage) {
                 case Stage.Idle:

@@ -33,10 +33,10 @@ namespace Ru.Mirefen.AirhockeyVR
             if (ctg != 0.0f)
             {
                 float koef = angle / ctg;
-                // The offset is lineVec normalized and scaled to koef, so koef counts unit
-                // lengths. Example: linePoint origin, lineVec (0,1,0), plane through (0,5,0) with
-                // normal (0,1,0): koef 5, result (0,5,0).
-                Vector3 vecOfLength = SetVectorLength(lineVec, koef);
+                // koef counts lengths of lineVec, so the offset is lineVec's length times koef.
+                // Example: linePoint origin, lineVec (0,2,0), plane through (0,5,0) with normal
+                // (0,1,0): koef 2.5, result (0,5,0).
+                Vector3 vecOfLength = SetVectorLength(lineVec, koef * lineVec.magnitude);
                 intersection = linePoint + vecOfLength;
                 return true;
             }

@@ -28,6 +28,12 @@ namespace Ru.Mirefen.AirhockeyVR
             CheckGameType();
         }
 
+        protected override void OnDestroy()
+        {
+            base.OnDestroy();
+            Settings.OnGameTypeChange.RemoveListener(CheckGameType);
+        }
+
         private void OnEnable()
         {
             // Rechecked on enable because the game type may have changed while the entry was

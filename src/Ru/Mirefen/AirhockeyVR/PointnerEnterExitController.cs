@@ -18,7 +18,7 @@ namespace Ru.Mirefen.AirhockeyVR
         {
             get
             {
-                return isEntered || RelativeControllers.ToList().Any(x => x.IsEntered);
+                return isEntered || RelativeControllers.ToList().Any(x => x.isEntered);
             }
             private set
             {
@@ -62,6 +62,7 @@ namespace Ru.Mirefen.AirhockeyVR
             bool newEnteredState = this.IsEntered;
             if (cachedEnteredState != newEnteredState)
             {
+                cachedEnteredState = newEnteredState;
                 if (newEnteredState)
                 {
                     OnEnter.Invoke();
@@ -70,7 +71,6 @@ namespace Ru.Mirefen.AirhockeyVR
                 {
                     OnExit.Invoke();
                 }
-                cachedEnteredState = newEnteredState;
             }
         }
 

@@ -19,6 +19,11 @@ namespace Ru.Mirefen.AirhockeyVR
 			CheckEmission();
 		}
 
+		void OnDestroy()
+		{
+			Settings.OnEffectLevelChange.RemoveListener(CheckEmission);
+		}
+
 		void CheckEmission()
 		{
 			isParticlesPlaying = Settings.CurrentEffectLevel == Settings.EffectLevel.High;

@@ -11,7 +11,9 @@ namespace Ru.Mirefen.VRPlatformSwitcher
             {
                 if (Application.isPlaying)
                 {
-                    GameObject.Destroy(component);
+                    // Destroy waits for the frame's end, and an attach in the same frame would
+                    // take the doomed component.
+                    GameObject.DestroyImmediate(component);
                 }
                 else
                 {

@@ -15,6 +15,11 @@ namespace Ru.Mirefen.AirhockeyVR.SongPlayer
             OnMusicMuteChange();
         }
 
+        void OnDestroy()
+        {
+            Settings.OnMusicMuteChange.RemoveListener(OnMusicMuteChange);
+        }
+
         void OnMusicMuteChange()
         {
             if (Settings.MusicOn)

@@ -21,8 +21,9 @@ namespace Ru.Mirefen.AirhockeyVR.SongPlayer
         public void Stop()
         {
             Flush();
-            // Stops only the current part; the index is not reset.
+            // Stops the current part and goes back to the first for the next play.
             Parts[currentPart].Stop();
+            currentPart = 0;
         }
 
         void Init()
@@ -34,14 +35,11 @@ namespace Ru.Mirefen.AirhockeyVR.SongPlayer
             }
         }
 
-        /// <summary>
-        /// Adds the listener again on every call; Init removes the repeats before the next play.
-        /// </summary>
         void Flush()
         {
             foreach (var part in Parts)
             {
-                part.OnBeforeFinish.AddListener(OnBeforeFinish);
+                part.OnBeforeFinish.RemoveListener(OnBeforeFinish);
             }
         }
 

@@ -36,6 +36,12 @@ namespace Ru.Mirefen.AirhockeyVR.UI
             OnGameTypeChange();
         }
 
+        private void OnDestroy()
+        {
+            Settings.OnCurrentLevelBotChange.RemoveListener(OnBotLevelChange);
+            Settings.OnGameTypeChange.RemoveListener(OnGameTypeChange);
+        }
+
         private void SetCurrentIcon()
         {
             GetComponent<Image>().sprite = iconsMap.GetIconForLevel(Settings.CurrentBotLevel);

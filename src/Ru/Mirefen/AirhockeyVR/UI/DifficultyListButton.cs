@@ -21,6 +21,11 @@ namespace Ru.Mirefen.AirhockeyVR.UI
             Settings.OnCurrentLevelBotChange.AddListener(OnLevelChange);
         }
 
+        private void OnDestroy()
+        {
+            Settings.OnCurrentLevelBotChange.RemoveListener(OnLevelChange);
+        }
+
         private void Start()
         {
             // Checked in Start rather than Awake so ListItemButton's Awake has already captured

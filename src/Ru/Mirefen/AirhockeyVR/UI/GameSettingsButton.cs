@@ -32,6 +32,12 @@ namespace Ru.Mirefen.AirhockeyVR.UI
             SetCurrentIcon();
         }
 
+        private void OnDestroy()
+        {
+            Settings.OnGameTypeChange.RemoveListener(SetCurrentIcon);
+            Settings.OnMultiPlayerTypeChange.RemoveListener(SetCurrentIcon);
+        }
+
         private void SetCurrentIcon()
         {
            GetComponent<Image>().sprite = iconsMap.GetIcon(Settings.CurrentGameType, Settings.CurrentMultiPlayerType);

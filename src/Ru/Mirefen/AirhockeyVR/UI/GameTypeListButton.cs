@@ -23,6 +23,12 @@ namespace Ru.Mirefen.AirhockeyVR.UI
             Settings.OnMultiPlayerTypeChange.AddListener(OnGameTypeChange);
         }
 
+        private void OnDestroy()
+        {
+            Settings.OnGameTypeChange.RemoveListener(OnGameTypeChange);
+            Settings.OnMultiPlayerTypeChange.RemoveListener(OnGameTypeChange);
+        }
+
         private void OnGameTypeChange()
         {
             CheckIfButtonTypeAsSameType();

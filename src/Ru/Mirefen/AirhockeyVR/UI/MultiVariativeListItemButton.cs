@@ -74,6 +74,12 @@ namespace Ru.Mirefen.AirhockeyVR.UI
             OnSettingChange();
         }
 
+        protected virtual void OnDestroy()
+        {
+            Settings.OnGameTypeChange.RemoveListener(OnSettingChange);
+            Settings.OnMultiPlayerTypeChange.RemoveListener(OnSettingChange);
+        }
+
         private void OnSettingChange()
         {
             variationsContainer.Select(GetMetaData());

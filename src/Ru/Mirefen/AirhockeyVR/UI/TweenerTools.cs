@@ -14,9 +14,8 @@ namespace Ru.Mirefen.AirhockeyVR.UI {
         {
             get
             {
-                // The ?? operator tests the C# reference, so a destroyed root would not be
-                // recreated.
-                return rootTweenerObject ?? (rootTweenerObject = new GameObject("RootTweenerObject"));
+                // Tested as a Unity object, so a destroyed root is made again.
+                return rootTweenerObject ? rootTweenerObject : (rootTweenerObject = new GameObject("RootTweenerObject"));
             }
         }
     }

@@ -35,6 +35,12 @@ namespace Ru.Mirefen.AirhockeyVR.Whirlwinds
 			ThirtyFPSTween.Instance.OnTick += this.Move;
 		}
 
+		private void OnDestroy()
+		{
+			Settings.OnEffectLevelChange.RemoveListener(this.CheckEffectSettings);
+			ThirtyFPSTween.Instance.OnTick -= this.Move;
+		}
+
 		private void CheckEffectSettings()
 		{
 			this.isParticlesPlaying = Settings.CurrentEffectLevel == Settings.EffectLevel.High;

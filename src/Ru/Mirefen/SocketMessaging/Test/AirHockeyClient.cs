@@ -98,7 +98,7 @@ namespace Ru.Mirefen.SocketMessaging.Test {
 			base.AddChannels(ref cc);
 
 			Position2DChannel = cc.AddChannel(QosType.StateUpdate);
-			CommandChannel = cc.AddChannel(QosType.Unreliable);
+			CommandChannel = cc.AddChannel(QosType.ReliableSequenced);
 			// The puck channel is ReliableStateUpdate, unlike the plain StateUpdate used for the
 			// player position.
 			WasherChannel = cc.AddChannel(QosType.ReliableStateUpdate);

@@ -51,8 +51,8 @@ namespace Ru.Mirefen.AirhockeyVR.UI.LookScroll
                 // Casts the gaze ray from the centre eye onto the viewport plane.
                 MathTools.LinePlaneIntersection(out intesection, centerEyeAnchor.position, centerEyeAnchor.forward, transform.forward, transform.position);
                 intesection = transform.InverseTransformPoint(intesection);
-                // Shifts by half the height before dividing, so the local y maps to roughly 0 at
-                // the bottom edge and 2 at the top; the clamp keeps the top half at 1.
+                // The viewport's pivot sits on its top edge, as a scroll view's does: shifting by
+                // half the height maps the bottom edge to -1, the centre to 0 and the top to 1.
                 intesection.y += semiHeight;
                 float result = intesection.y/semiHeight;
                 lookHeight = Mathf.Clamp(result, -1, 1);
