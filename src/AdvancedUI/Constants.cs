@@ -1,5 +1,3 @@
-using UnityEditor;
-using UnityEditor.Sprites;
 using UnityEngine;
 
 namespace AdvancedUI

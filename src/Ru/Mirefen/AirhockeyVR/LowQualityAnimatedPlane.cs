@@ -1,4 +1,3 @@
-using Ss.Common.MeshAwesome.Tween.ThirtyFPS;
 using System;
 using UnityEngine;
 using UnityEngine.Events;

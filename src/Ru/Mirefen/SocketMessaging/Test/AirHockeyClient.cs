@@ -1,5 +1,4 @@
 using static Ru.Mirefen.AirhockeyVR.Networking.Server;
-using Ru.Mirefen.SocketMessaging.GUI;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.Networking;
