@@ -100,7 +100,7 @@ namespace Ru.Mirefen.AirhockeyVR.Networking.GameController
             return CurrentPlayerType == PlayerType.Guest ? myPlayerData : rivalPlayerData;
         }
 
-        protected NetworkGameState.СhangeablePropery<byte> GetCounterByNetworkPlayerType(PlayerType playerType, bool getOpposite = false)
+        protected NetworkGameState.ChangeableProperty<byte> GetCounterByNetworkPlayerType(PlayerType playerType, bool getOpposite = false)
         {
             // Any type other than Guest, Unknown included, is treated as the owner.
             if (playerType == PlayerType.Guest)

@@ -6,21 +6,21 @@ namespace Ru.Mirefen.AirhockeyVR.Networking.GameController
     {
         public NetworkGameState()
         {
-            OwnerCount = new СhangeablePropery<byte>(0);
-            GuestCount = new СhangeablePropery<byte>(0);
-            WasherOwner = new СhangeablePropery<PlayerType>(PlayerType.Owner);
+            OwnerCount = new ChangeableProperty<byte>(0);
+            GuestCount = new ChangeableProperty<byte>(0);
+            WasherOwner = new ChangeableProperty<PlayerType>(PlayerType.Owner);
         }
 
         /// <summary>
         /// Notifies only on a real change (Equals), so assigning the current value is silent. The
         /// initial value can fire only the empty default handler, since no one can subscribe yet.
         /// </summary>
-        public class СhangeablePropery<T> where T : IComparable
+        public class ChangeableProperty<T> where T : IComparable
         {
             public Action<T> OnPropertyChanged = newValue => { };
             private T property;
 
-            public СhangeablePropery(T initValue)
+            public ChangeableProperty(T initValue)
             {
                 Value = initValue;
             }
@@ -39,9 +39,9 @@ namespace Ru.Mirefen.AirhockeyVR.Networking.GameController
             }
         }
 
-        public СhangeablePropery<byte> OwnerCount { get; private set; }
-        public СhangeablePropery<byte> GuestCount { get; private set; }
-        public СhangeablePropery<PlayerType> WasherOwner { get; private set; }
+        public ChangeableProperty<byte> OwnerCount { get; private set; }
+        public ChangeableProperty<byte> GuestCount { get; private set; }
+        public ChangeableProperty<PlayerType> WasherOwner { get; private set; }
 
         /// <summary>
         /// The wire format is exactly three bytes: owner count, guest count, puck owner. It must
