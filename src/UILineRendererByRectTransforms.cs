@@ -17,17 +17,17 @@ public class UILineRendererByRectTransforms : MonoBehaviour
     {
         var length = Points.Length;
 
-        Vector2[] tmp = new Vector2[length];
+        Vector2[] linePoints = new Vector2[length];
 
         for (int i = 0; i < length; i++)
         {
             // Points go into Target's parent space, then shift by half of Target's size; e.g. a
             // 200×100 target adds (100, 50).
-            tmp[i] = this.Target.parent.InverseTransformPoint(Points[i].position); ;
-            tmp[i].x += Target.GetWidth() / 2;
-            tmp[i].y += Target.GetHeight() / 2;
+            linePoints[i] = this.Target.parent.InverseTransformPoint(Points[i].position); ;
+            linePoints[i].x += Target.GetWidth() / 2;
+            linePoints[i].y += Target.GetHeight() / 2;
         }
-        LineRenderer.Points = tmp;
+        LineRenderer.Points = linePoints;
         LineRenderer.SetAllDirty();
     }
 }

@@ -118,7 +118,7 @@ namespace Tests
                 Assert.True(RunUntil(() => device.MatchMaking.Candidates.Count > 0));
                 Assert.Single(added).Close();
                 Assert.True(RunUntil(() => added[0].Status == Connection.ConnectionStatus.Disconnected));
-                Assert.Empty(lobby.AllConnestions);
+                Assert.Empty(lobby.AllConnections);
                 added.Clear();
                 lobby.OpenLobby();
                 Assert.Equal(PeerAddress, Assert.Single(added).Address);
@@ -126,7 +126,7 @@ namespace Tests
 
                 lobby.CloseLobby();
                 Assert.True(RunUntil(() => added[0].Status == Connection.ConnectionStatus.Disconnected));
-                Assert.Empty(lobby.AllConnestions);
+                Assert.Empty(lobby.AllConnections);
                 added.Clear();
                 lobby.OpenLobby();
                 Assert.Empty(added);
@@ -173,7 +173,7 @@ namespace Tests
                 Assert.True(RunUntil(() => peer.Output.Contains("match started as Owner")));
                 Assert.False(device.MatchMaking.IsBroadcasting);
                 Assert.Empty(device.MatchMaking.Candidates);
-                Assert.Empty(lobby.AllConnestions);
+                Assert.Empty(lobby.AllConnections);
                 RunFor(0.5f);
                 Assert.Equal(Connection.ConnectionStatus.Connected, connection.Status);
                 Assert.DoesNotContain("Disconnected", peer.Output);
@@ -198,7 +198,7 @@ namespace Tests
             Assert.True(lobby.InRequesting);
             Assert.True(RunUntil(() => !lobby.InRequesting));
             Assert.Null(lobby.LobbyRequestController.RequestingConnection);
-            Assert.Empty(lobby.AllConnestions);
+            Assert.Empty(lobby.AllConnections);
         }
     }
 }

@@ -315,7 +315,7 @@ namespace AdvancedUI.Localization
         /// <summary>
         /// Always returns a string, empty when the lookup fails, with the failure only logged.
         /// </summary>
-        public string SaveGet(string key, string lang) { string result; Get(key, lang, out result); return result; }
+        public string SafeGet(string key, string lang) { string result; Get(key, lang, out result); return result; }
 
 
 

@@ -161,9 +161,9 @@ namespace Ru.Mirefen.AirhockeyVR
         void RenderTriangles()
         {
             // Snapshot to an array so entries can be removed while iterating.
-            var alpha = renderedTriangles.Select(x => new { Key = x, Value = Time.time - x.Value }).ToArray();
+            var triangleAges = renderedTriangles.Select(x => new { Key = x, Value = Time.time - x.Value }).ToArray();
 
-            foreach (var row in alpha)
+            foreach (var row in triangleAges)
             {
                 // Fades from FillStart toward FillEnd over ChangeLifeTime; e.g. a lifetime of 2
                 // and an age of 0.5 gives 25%. Past that, the triangle returns to BaseColor and is

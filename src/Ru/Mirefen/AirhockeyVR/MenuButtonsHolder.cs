@@ -8,7 +8,7 @@ namespace Ru.Mirefen.AirhockeyVR
     public class MenuButtonsHolder : MonoBehaviour
     {
 
-        private bool gameStateVisiblity = true;
+        private bool gameStateVisibility = true;
 
         private bool dialogStateVisibility = true;
 
@@ -16,7 +16,7 @@ namespace Ru.Mirefen.AirhockeyVR
         {
             // Stores the inverse, because open dialogs hide the buttons.
             dialogStateVisibility = !dialogVisibility;
-            SetVisiblity();
+            SetVisibility();
         }
 
         private void Start()
@@ -25,31 +25,31 @@ namespace Ru.Mirefen.AirhockeyVR
             // hides the buttons.
             GameControllerTool.SubscribeToGameController(null, OnPreGameStart, null, null, OnGameFinish, OnGameInterrupt, null);
             GameControllerTool.SubscribeToNetworkGameController(null, OnPreGameStart, null, null, OnGameFinish, OnGameInterrupt, null);
-            SetVisiblity();
+            SetVisibility();
         }
 
-        private void OnGameFinish(PlayerType arg0)
+        private void OnGameFinish(PlayerType winner)
         {
-            gameStateVisiblity = true;
-            SetVisiblity();
+            gameStateVisibility = true;
+            SetVisibility();
         }
 
         private void OnGameInterrupt()
         {
-            gameStateVisiblity = true;
-            SetVisiblity();
+            gameStateVisibility = true;
+            SetVisibility();
         }
 
         private void OnPreGameStart()
         {
-            gameStateVisiblity = false;
-            SetVisiblity();
+            gameStateVisibility = false;
+            SetVisibility();
         }
 
-        private void SetVisiblity()
+        private void SetVisibility()
         {
             // Both conditions must hold; either one alone hides the holder.
-            gameObject.SetActive((gameStateVisiblity && dialogStateVisibility));
+            gameObject.SetActive((gameStateVisibility && dialogStateVisibility));
         }
     }
 }

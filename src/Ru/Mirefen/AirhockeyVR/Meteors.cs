@@ -18,9 +18,9 @@ namespace Ru.Mirefen.AirhockeyVR
 
         void Shoot()
         {
-            var Meteor = Instantiate(MeteorPrefab) as GameObject;
+            var meteor = Instantiate(MeteorPrefab) as GameObject;
             // MeteorPrefab must carry an EffectSettings component.
-            Meteor.GetComponent<EffectSettings>().Target = Target;
+            meteor.GetComponent<EffectSettings>().Target = Target;
         }
     }
 }

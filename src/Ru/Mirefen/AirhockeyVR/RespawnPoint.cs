@@ -21,7 +21,7 @@ namespace Ru.Mirefen.AirhockeyVR
 				{
 					// Lazy lookup; with several points of one type, the last one found wins. It
 					// stays null if none exist.
-					InitRespownPoint();
+					InitRespawnPoint();
 				}
 				return botRespawnPoint;
 			}
@@ -33,7 +33,7 @@ namespace Ru.Mirefen.AirhockeyVR
 			{
 				if (playerRespawnPoint == null)
 				{
-					InitRespownPoint();
+					InitRespawnPoint();
 				}
 				return playerRespawnPoint;
 			}
@@ -45,7 +45,7 @@ namespace Ru.Mirefen.AirhockeyVR
 
 		Vector3 center;
 
-		static void InitRespownPoint()
+		static void InitRespawnPoint()
 		{
 			var all = GameObject.FindObjectsOfType<RespawnPoint>();
 			foreach (var item in all)

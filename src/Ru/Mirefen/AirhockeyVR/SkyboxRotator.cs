@@ -11,7 +11,7 @@ namespace Ru.Mirefen.AirhockeyVR
     {
         public float SpeedRange = 1.0F;
         public float[] Speeds;
-        Transform[] childrens;
+        Transform[] children;
 
     	// Use this for initialization
     	void Start () 
@@ -20,20 +20,20 @@ namespace Ru.Mirefen.AirhockeyVR
             // GetComponentsInChildren includes this transform first; removing it leaves only
             // descendants.
             childrenList.RemoveAt(0);
-            childrens = childrenList.ToArray();
+            children = childrenList.ToArray();
 
     	}
     	
     	// Update is called once per frame
     	void Update () 
         {
-            for (int i = 0; i < childrens.Length; i++)
+            for (int i = 0; i < children.Length; i++)
             {
-                Vector3 oldRot = childrens[i].localRotation.eulerAngles;
+                Vector3 oldRot = children[i].localRotation.eulerAngles;
                 // Speeds needs one entry per descendant, or Update throws; speeds are in degrees
                 // per second.
                 oldRot.z += Time.deltaTime * Speeds[i];
-                childrens[i].localRotation = Quaternion.Euler(oldRot);
+                children[i].localRotation = Quaternion.Euler(oldRot);
             }
     	}
     }

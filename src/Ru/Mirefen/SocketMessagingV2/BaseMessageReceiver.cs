@@ -131,10 +131,10 @@ namespace Ru.Mirefen.SocketMessagingV2 {
 		private void HandleBroadcastEvent(EventInfo eventInfo) {
 			byte[] buffer = new byte[BufferSize];
 			byte error;
-			int bufferSizeZ;
-			// The message length comes back in bufferSizeZ but is not used; the whole zero-padded
+			int messageSize;
+			// The message length comes back in messageSize but is not used; the whole zero-padded
 			// buffer goes on to Tools.GetString.
-			NetworkTransport.GetBroadcastConnectionMessage(eventInfo.HostID, buffer, BufferSize, out bufferSizeZ,
+			NetworkTransport.GetBroadcastConnectionMessage(eventInfo.HostID, buffer, BufferSize, out messageSize,
 				out error);
 			string address;
 			int port;

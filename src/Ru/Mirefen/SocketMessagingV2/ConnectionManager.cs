@@ -105,8 +105,8 @@ namespace Ru.Mirefen.SocketMessagingV2 {
 		/// <returns></returns>
 		private bool OpenConnection(string address, out Connection connection) {
 			int connectionId;
-			bool isValised = AttemptConnect(address, out connectionId);
-			if (isValised) {
+			bool isValid = AttemptConnect(address, out connectionId);
+			if (isValid) {
 				connection = CreateConnection(connectionId,
 					Connection.ConnectionStatus.WaitingForConnect, address);
 				return true;

@@ -14,7 +14,7 @@ namespace Ru.Mirefen.SocketMessagingV2 {
 		/// Flat copy of the dictionary values for search by connection id; rebuilt after every add
 		/// or remove.
 		/// </summary>
-		private List<Connection> cashedConnections = new List<Connection>();
+		private List<Connection> cachedConnections = new List<Connection>();
 
 
 		////////////////////////////////////////////////////////////////////////////////////////////
@@ -73,14 +73,14 @@ namespace Ru.Mirefen.SocketMessagingV2 {
 		protected Connection FindValidConnectionByConnectionId(int connectionId) {
 			// Returns the first match or null; connection ids can repeat across host sockets, and
 			// only the id is compared.
-			return cashedConnections.Find(x => x.ConnectionId == connectionId);
+			return cachedConnections.Find(x => x.ConnectionId == connectionId);
 		}
 
 		/// <summary>
 		/// Обновляет "Кеш" соединений.
 		/// </summary>
 		private void RevalidateCachedConnections() {
-			cashedConnections = connections.Values.ToList();
+			cachedConnections = connections.Values.ToList();
 		}
 	}
 }

@@ -4,9 +4,9 @@ namespace Ru.Mirefen.VRPlatformSwitcher
 {
     public class AttachUtility
     {
-        public static void DetachComponent<T>(GameObject tagetGameObject) where T : UnityEngine.Component
+        public static void DetachComponent<T>(GameObject targetGameObject) where T : UnityEngine.Component
         {
-            T component = tagetGameObject.GetComponent<T>();
+            T component = targetGameObject.GetComponent<T>();
             if (component != null)
             {
                 if (Application.isPlaying)

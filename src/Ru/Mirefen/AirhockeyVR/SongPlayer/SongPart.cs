@@ -17,7 +17,7 @@ namespace Ru.Mirefen.AirhockeyVR.SongPlayer
         /// <summary>
         /// Seconds before the clip end at which the warning fires.
         /// </summary>
-        const float WarningTrashold = 0.3F;
+        const float WarningThreshold = 0.3F;
 
         public int LoopCount;
         public AudioSource PlayingSource;
@@ -65,7 +65,7 @@ namespace Ru.Mirefen.AirhockeyVR.SongPlayer
                     float clipLength = PlayingSource.clip.length;
                     // The 1.5x threshold cooldown keeps this from firing on each frame of the
                     // final 0.3 s window.
-                    if (playingTime + WarningTrashold > PlayingSource.clip.length && lastEventTime + (WarningTrashold * 1.5F) < Time.time)
+                    if (playingTime + WarningThreshold > PlayingSource.clip.length && lastEventTime + (WarningThreshold * 1.5F) < Time.time)
                     {                        
                         // Remaining time, for example 2.0 s clip at 1.8 s gives 0.2 s, which is
                         // used as the next part's delay.

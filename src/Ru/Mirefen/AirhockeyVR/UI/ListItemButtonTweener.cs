@@ -8,7 +8,7 @@ namespace Ru.Mirefen.AirhockeyVR.UI {
     public class ListItemButtonTweener : MonoBehaviour {
 
         public ListItemButton Target;
-        public CanvasGroupDisabler TargeDisabler;
+        public CanvasGroupDisabler TargetDisabler;
 
         private State currentState;
 
@@ -20,7 +20,7 @@ namespace Ru.Mirefen.AirhockeyVR.UI {
             var tweener = go.GetComponent<ListItemButtonTweener>();
             tweener.Target = listItemButton;
             // The disabler is optional; without one, items fade in fully.
-            tweener.TargeDisabler = listItemButton.GetComponent<CanvasGroupDisabler>();
+            tweener.TargetDisabler = listItemButton.GetComponent<CanvasGroupDisabler>();
             return tweener;
         }
 
@@ -49,7 +49,7 @@ namespace Ru.Mirefen.AirhockeyVR.UI {
                     HandleFadeIn(deltaTime);
                     break;
                 case State.FadeOut:
-                    HandeFadeOut(deltaTime);
+                    HandleFadeOut(deltaTime);
                     break;
                 default:
                     break;
@@ -71,7 +71,7 @@ namespace Ru.Mirefen.AirhockeyVR.UI {
             }
         }
 
-        private void HandeFadeOut(float deltaTime)
+        private void HandleFadeOut(float deltaTime)
         {
             if (Target.Alpha > 0)
             {
@@ -89,11 +89,11 @@ namespace Ru.Mirefen.AirhockeyVR.UI {
         /// </summary>
         private float MaxAlpha()
         {
-            if (TargeDisabler != null)
+            if (TargetDisabler != null)
             {
-                if (!TargeDisabler.IsEnabled)
+                if (!TargetDisabler.IsEnabled)
                 {
-                    return TargeDisabler.DisableAlpha;
+                    return TargetDisabler.DisableAlpha;
                 }
             }
 

@@ -16,7 +16,7 @@ namespace Ru.Mirefen.AirhockeyVR.Networking.GameController
         /// </summary>
         public NetworkMotionController MotionController;
 
-        private PlayBeginsTweener playeBeginsTweener;
+        private PlayBeginsTweener playBeginsTweener;
         private Washer washer;
         private NetworkGameControllerBehaviour behaviour;
 
@@ -27,8 +27,8 @@ namespace Ru.Mirefen.AirhockeyVR.Networking.GameController
 
             CurrentStatus = GameStatus.Menu;
 
-            playeBeginsTweener = PlayBeginsTweener.CreateTweener();
-            playeBeginsTweener.OnTweenEnd.AddListener(OnPlayBeginsTweenEnd);
+            playBeginsTweener = PlayBeginsTweener.CreateTweener();
+            playBeginsTweener.OnTweenEnd.AddListener(OnPlayBeginsTweenEnd);
 
             GameStateSynchronizer = new NetworkGameStateSynchronizer();
             GameStateSynchronizer.OnGuestCountChangedCallback += OnGuestCountChanged;
@@ -126,7 +126,7 @@ namespace Ru.Mirefen.AirhockeyVR.Networking.GameController
             MotionController.StartGame(gameWith);
 
             OnPreGameStartCallback();
-            playeBeginsTweener.Show();
+            playBeginsTweener.Show();
             // Stays GameStarting until the intro tween ends (OnPlayBeginsTweenEnd).
             CurrentStatus = GameStatus.GameStarting;
 

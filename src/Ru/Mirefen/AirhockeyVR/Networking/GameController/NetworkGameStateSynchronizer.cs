@@ -7,7 +7,7 @@ namespace Ru.Mirefen.AirhockeyVR.Networking.GameController
     {
         public Action<PlayerType> OnWasherOwnerChangedCallback = newWasherOwner => { };
 
-        public Action<byte> OnOwnerCountChangedCallback = newWasherOwner => { };
+        public Action<byte> OnOwnerCountChangedCallback = newOwnerCount => { };
 
         public Action<byte> OnGuestCountChangedCallback = newGuestCount => { };
 

@@ -44,9 +44,9 @@ namespace Ru.Mirefen.AirhockeyVR.Networking.Lobby
 			IsOpened = false;
 		}
 
-		public void OnCandicateFinded(RemoteCandidate remoteCandidate)
+		public void OnCandidateFound(RemoteCandidate remoteCandidate)
 		{
-			Debug.Log("OnCandicateFinded " + remoteCandidate.Address);
+			Debug.Log("OnCandidateFound " + remoteCandidate.Address);
 			this.RequestController.NotifyCandidate(remoteCandidate);
 		}
 

@@ -22,7 +22,7 @@ namespace Ru.Mirefen.AirhockeyVR.Networking.Lobby
         /// <summary>
         /// Returns the live list kept by ConnectionsKeeper, not a copy.
         /// </summary>
-        public List<StormHockeyConnection> AllConnestions { get { return LobbyRequestController.ConnectionsKeeper.AllConnections; } }
+        public List<StormHockeyConnection> AllConnections { get { return LobbyRequestController.ConnectionsKeeper.AllConnections; } }
         public RequestController LobbyRequestController { get { return lobby.RequestController; } }
 
         public StormHockeyClientBehaviour StormHockeyClient;
@@ -40,7 +40,7 @@ namespace Ru.Mirefen.AirhockeyVR.Networking.Lobby
             this.LocaleMatchMaking.StartBroadcasting(isRandomGame);
 
             foreach (var cand in this.LocaleMatchMaking.Candidates){
-                lobby.OnCandicateFinded(cand);
+                lobby.OnCandidateFound(cand);
             }
         }
 
@@ -115,7 +115,7 @@ namespace Ru.Mirefen.AirhockeyVR.Networking.Lobby
 
         private void OnAddCandidate(RemoteCandidate remoteCandidate)
         {
-            lobby.OnCandicateFinded(remoteCandidate);
+            lobby.OnCandidateFound(remoteCandidate);
         }
 	}
 }

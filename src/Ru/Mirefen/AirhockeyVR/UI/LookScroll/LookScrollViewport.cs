@@ -47,14 +47,14 @@ namespace Ru.Mirefen.AirhockeyVR.UI.LookScroll
         {
             if (isPointerEnter)
             {
-                Vector3 intesection;
+                Vector3 intersection;
                 // Casts the gaze ray from the centre eye onto the viewport plane.
-                MathTools.LinePlaneIntersection(out intesection, centerEyeAnchor.position, centerEyeAnchor.forward, transform.forward, transform.position);
-                intesection = transform.InverseTransformPoint(intesection);
+                MathTools.LinePlaneIntersection(out intersection, centerEyeAnchor.position, centerEyeAnchor.forward, transform.forward, transform.position);
+                intersection = transform.InverseTransformPoint(intersection);
                 // The viewport's pivot sits on its top edge, as a scroll view's does: shifting by
                 // half the height maps the bottom edge to -1, the centre to 0 and the top to 1.
-                intesection.y += semiHeight;
-                float result = intesection.y/semiHeight;
+                intersection.y += semiHeight;
+                float result = intersection.y/semiHeight;
                 lookHeight = Mathf.Clamp(result, -1, 1);
             }
 
