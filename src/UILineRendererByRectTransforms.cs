@@ -23,7 +23,7 @@ public class UILineRendererByRectTransforms : MonoBehaviour
         {
             // Points go into Target's parent space, then shift by half of Target's size; e.g. a
             // 200×100 target adds (100, 50).
-            linePoints[i] = this.Target.parent.InverseTransformPoint(Points[i].position); ;
+            linePoints[i] = this.Target.parent.InverseTransformPoint(Points[i].position);
             linePoints[i].x += Target.GetWidth() / 2;
             linePoints[i].y += Target.GetHeight() / 2;
         }

@@ -116,7 +116,7 @@ namespace Ru.Mirefen.AirhockeyVR
                     // At 1 this is IdleColor and at 0 it is BaseColor. It overwrites the whole
                     // array, trails included, and RenderTriangles repaints the trails later in the
                     // same tick.
-                    SetColorToTargetColors(Color.Lerp(BaseColor, IdleColor, idleLevel / 1.0f));
+                    SetColorToTargetColors(Color.Lerp(BaseColor, IdleColor, idleLevel));
                     ApplyTargetColors();
                 }
 
@@ -143,7 +143,7 @@ namespace Ru.Mirefen.AirhockeyVR
             {
                 idleLevel += deltaTime * FadeSpeed;
                 idleLevel = Mathf.Clamp(idleLevel, 0.0f, 1.0f);
-                SetColorToTargetColors(Color.Lerp(BaseColor, IdleColor, idleLevel / 1.0f));
+                SetColorToTargetColors(Color.Lerp(BaseColor, IdleColor, idleLevel));
                 ApplyTargetColors();
             }
         }

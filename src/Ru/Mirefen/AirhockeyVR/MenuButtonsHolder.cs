@@ -49,7 +49,7 @@ namespace Ru.Mirefen.AirhockeyVR
         private void SetVisibility()
         {
             // Both conditions must hold; either one alone hides the holder.
-            gameObject.SetActive((gameStateVisibility && dialogStateVisibility));
+            gameObject.SetActive(gameStateVisibility && dialogStateVisibility);
         }
     }
 }

@@ -113,8 +113,7 @@ namespace Ru.Mirefen.AirhockeyVR
 
 					var result = transform.parent.InverseTransformPoint(sphereC.Position);
 					// Only x moves; z keeps the point's own local depth.
-					Vector2 newResult = new Vector2(result.x, transform.localPosition.z);
-					return newResult;
+					return new Vector2(result.x, transform.localPosition.z);
 				}
 				else
 				{

@@ -126,13 +126,13 @@ namespace Ru.Mirefen.AirhockeyVR
             get
             {
                 // Stored as 0/1 and default on; any non-zero value reads as true.
-                return Convert.ToBoolean(PlayerPrefs.GetInt(Settings.SoundOnKey, (int)Convert.ToInt16(true)));
+                return Convert.ToBoolean(PlayerPrefs.GetInt(Settings.SoundOnKey, Convert.ToInt16(true)));
             }
             set
             {
                 // Unlike the enum settings, this always fires the event, even when the value is
                 // unchanged.
-                PlayerPrefs.SetInt(Settings.SoundOnKey, (int)Convert.ToInt16(value));
+                PlayerPrefs.SetInt(Settings.SoundOnKey, Convert.ToInt16(value));
                 Settings.OnSoundMuteChange.Invoke();
             }
         }
@@ -141,11 +141,11 @@ namespace Ru.Mirefen.AirhockeyVR
         {
             get
             {
-                return Convert.ToBoolean(PlayerPrefs.GetInt(Settings.MusicOnKey, (int)Convert.ToInt16(true)));
+                return Convert.ToBoolean(PlayerPrefs.GetInt(Settings.MusicOnKey, Convert.ToInt16(true)));
             }
             set
             {
-                PlayerPrefs.SetInt(Settings.MusicOnKey, (int)Convert.ToInt16(value));
+                PlayerPrefs.SetInt(Settings.MusicOnKey, Convert.ToInt16(value));
                 Settings.OnMusicMuteChange.Invoke();
             }
         }

@@ -11,8 +11,7 @@ namespace Ru.Mirefen.SocketMessagingV2 {
 		public bool GetConnection(string address, out Connection connection, out bool newCreated) {
 			// Fails only when no connection exists for the address and the transport Connect
 			// returns an error.
-			bool canConnected = Client.ConnectionManager.GetConnection(address, out connection, out newCreated);
-			return canConnected;
+			return Client.ConnectionManager.GetConnection(address, out connection, out newCreated);
 		}
 
 		protected override void CreateClient() {

@@ -129,10 +129,10 @@ namespace Ru.Mirefen.SocketMessagingV2 {
 		/// </summary>
 		private bool AttemptConnect(string address, out int connectionId) {
 			byte error;
-			// Exception configuration id 0; connectionId is meaningful only when error is 0
-			// (NetworkError.Ok).
+			// Exception configuration id 0; connectionId is meaningful only when error is
+			// NetworkError.Ok.
 			connectionId = NetworkTransport.Connect(Client.ServerSocket, address, Client.ServerPort, 0, out error);
-			if (error == 0) {  
+			if (error == (byte)NetworkError.Ok) {  
 				return true;
 			}
 

@@ -155,7 +155,7 @@ namespace Ru.Mirefen.AirhockeyVR.Networking {
 			// Integer division lets 16–23 bytes through, e.g. a size of 20 gives 20 / 8 = 2; only
 			// the first two vectors are read.
 			if (size / 8 == 2) {
-				var result = (SocketMessaging.ConvertTools.ByteArrayToVector2Array(data));
+				var result = SocketMessaging.ConvertTools.ByteArrayToVector2Array(data);
 				OnReceiveWasherPositionAndVelocity(result[0], result[1], this);
 			}
 		}

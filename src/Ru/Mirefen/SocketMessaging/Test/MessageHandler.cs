@@ -56,19 +56,19 @@ namespace Ru.Mirefen.SocketMessaging.Test
             {
                 // The payload length picks the format: 8 bytes is position only, 16 is position
                 // then velocity. Other sizes are dropped.
-                if (dataSize == 8)
+                if (dataSize == Tools.TransmittedVector2Size)
                 {
                     OnWasherPositionEvent.Invoke(ConvertTools.ByteArrayToVector2(data));
                 }
-                else if (dataSize == 16)
+                else if (dataSize == Tools.TransmittedVector2Size * 2)
                 {
                     // Position comes from bytes 0–7 and velocity from bytes 8–15, each copied into
                     // its own 8-byte buffer.
-                    byte[] dataPosition = new byte[8];
-                    byte[] dataVelocity = new byte[8];
+                    byte[] dataPosition = new byte[Tools.TransmittedVector2Size];
+                    byte[] dataVelocity = new byte[Tools.TransmittedVector2Size];
 
-                    System.Buffer.BlockCopy(data, 0, dataPosition, 0, 8);
-                    System.Buffer.BlockCopy(data, 8, dataVelocity, 0, 8);
+                    System.Buffer.BlockCopy(data, 0, dataPosition, 0, Tools.TransmittedVector2Size);
+                    System.Buffer.BlockCopy(data, Tools.TransmittedVector2Size, dataVelocity, 0, Tools.TransmittedVector2Size);
 
 
                     var position = ConvertTools.ByteArrayToVector2(dataPosition);

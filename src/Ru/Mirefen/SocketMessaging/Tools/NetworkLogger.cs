@@ -14,8 +14,7 @@ namespace Ru.Mirefen.SocketMessaging.Tools
         {
             if (error != (byte)NetworkError.Ok)
             {
-                NetworkError nerror = (NetworkError)error;
-                Log("Error: " + nerror + " - message : " + message);
+                Log("Error: " + (NetworkError)error + " - message : " + message);
             }
         }
     }
